@@ -58,7 +58,7 @@ namespace Calrefen.TORMEREX
             try
             {
                 // An enum cast does not check its value, so an integer that names no TORMEREXResult
-                // member passes through unchanged and still compares unequal to Success.
+                // member passes through unchanged and still compares unequal to Succeeded.
                 result = (TORMEREXResult)intResult;
             }
             catch (Exception)
@@ -69,18 +69,18 @@ namespace Calrefen.TORMEREX
         }
 
         /// <summary>
-        /// Any code other than Success becomes a TORMEREXException that carries the converted result.
+        /// Any code other than Succeeded becomes a TORMEREXException that carries the converted result.
         /// </summary>
         internal static void ThrowIfFail(int intResult)
         {
             TORMEREXResult result = ConvertInt2Result(intResult);
-            if (result != TORMEREXResult.Success)
+            if (result != TORMEREXResult.Succeeded)
                 throw new TORMEREXException(result);
         }
 
         internal static void ThrowIfFail(TORMEREXResult result)
         {
-            if (result != TORMEREXResult.Success)
+            if (result != TORMEREXResult.Succeeded)
                 throw new TORMEREXException(result);
         }
 

@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
 using DeviceUpdater.Utils;
+using Calrefen.TORMEREX.Utils.Utils;
 
 namespace DeviceUpdater {
     /// <summary>

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using DeviceUpdater.Utils;
+using Calrefen.TORMEREX.Utils.Utils;
 using log4net;
 
 namespace DeviceUpdater.Controller

@@ -20,6 +20,7 @@ using DeviceUpdater.License;
 using DeviceUpdater.Model.Device;
 using DeviceUpdater.Properties;
 using DeviceUpdater.Utils;
+using Calrefen.TORMEREX.Utils.Utils;
 using Ionic.Zip;
 using log4net;
 using log4net.Appender;
@@ -251,10 +252,10 @@ namespace DeviceUpdater.Controller
         {
             MainForm = form;
 
-            PageScanApi.PageScanApiLogAdapter.Initialize();
-            MPR8200DevApi.MPR8200DevApiLogAdapter.Initialize();
-            MPR8200VComApi.MPR8200VComApiLogAdapter.Initialize();
-            CalrefenScanApi.CalrefenScanApiLogAdapter.Initialize();
+            PageScanApiLogAdapter.Initialize();
+            MPR8200DevApiLogAdapter.Initialize();
+            MPR8200VComApiLogAdapter.Initialize();
+            CalrefenScanApiLogAdapter.Initialize();
 
             if (Environment.OSVersion.Version.Major > 5)
             {

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 using DeviceUpdater.Utils;
+using Calrefen.TORMEREX.Utils.Utils;
 
 namespace DeviceUpdater.Model.Device
 {

@@ -2,6 +2,7 @@ namespace DeviceUpdater.Model.Device
 {
     using DeviceUpdater.Controller;
     using DeviceUpdater.Utils;
+    using Calrefen.TORMEREX.Utils.Utils;
     using log4net;
     using System;
     using System.Collections.Generic;
@@ -261,6 +262,71 @@ namespace DeviceUpdater.Model.Device
             }
         }
 
+        public override void ClearDisplayImage(int page, int pos)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override byte[] GetConfig()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override DateTime GetDeviceClock()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Guid[] GetLicenseGuids()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void SetBootloader(byte[] bootloaderData)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void SetBuzzerVolume(BuzzerVolume buzzerVolume)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void SetDeviceClock(DateTime deviceClockDateTime)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override bool SetFont(byte[] fontData)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override bool SetLicense(string license)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override string ShowLicense(Guid guid)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override bool StoreDisplayImage(System.Drawing.Bitmap displayImage, int page, int pos)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void SwitchScrMode(bool maintenance)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void UseDisplayImage(int page, int pos)
+        {
+            throw new NotImplementedException();
+        }
+
         protected override bool ConnectDevice()
         {
             if (_log.IsDebugEnabled)
@@ -280,7 +346,7 @@ namespace DeviceUpdater.Model.Device
                 if (readers.Contains(_readerName))
                 {
                     // Ask user if this is the device to use.
-                    if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != ExecutionModes.User || MainController.Instance.GuiMessage("CALREFEN SmartCard reader device detected.\r\n\r\nSmartCard reader device type represents following CALREFEN devices:\r\n\r\n-Contact SmartCard reader\r\n-Contactless Smartcard reader\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SmartCard reader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                    if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != ExecModes.Normal || MainController.Instance.GuiMessage("CALREFEN SmartCard reader device detected.\r\n\r\nSmartCard reader device type represents following CALREFEN devices:\r\n\r\n-Contact SmartCard reader\r\n-Contactless Smartcard reader\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SmartCard reader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
                         _readerHandle = WinSCard.Connect(_contextHandle, _readerName);
                         _connection = ConnectionTypes.Pcsc;
@@ -528,7 +594,7 @@ namespace DeviceUpdater.Model.Device
 
             // Shown after success and failure alike, since the device stays in USB-drive mode and
             // is not reconnected here.
-            if (MainController.Instance.DeviceUpdatePackageHandlingProgress == false && MainController.Instance.ExecutionMode == ExecutionModes.User)
+            if (MainController.Instance.DeviceUpdatePackageHandlingProgress == false && MainController.Instance.ExecutionMode == ExecModes.Normal)
             {
                 MainController.Instance.GuiMessage("Please note: To connect the SmartCard reader device again with the DeviceUpdater, please turn the device off an on again first.",
                                                    "Note", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -632,7 +698,7 @@ namespace DeviceUpdater.Model.Device
                 if (FirmwareUpdateFinished != null) { FirmwareUpdateFinished.Invoke(this, new UpdateFinishedEventArgs(false)); }
             }
 
-            if (MainController.Instance.DeviceUpdatePackageHandlingProgress == false && MainController.Instance.ExecutionMode == ExecutionModes.User)
+            if (MainController.Instance.DeviceUpdatePackageHandlingProgress == false && MainController.Instance.ExecutionMode == ExecModes.Normal)
             {
                 MainController.Instance.GuiMessage("Please note: To connect the SmartCard reader device again with the DeviceUpdater, please unplugg and re-plugg the device first.",
                                                    "Note", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

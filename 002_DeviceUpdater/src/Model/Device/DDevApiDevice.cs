@@ -10,11 +10,12 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Calrefen.TORMEREX;
-using Calrefen.MPR8200DevAPI;
+using Calrefen.SwipeReaderDevAPI;
 
 using DeviceUpdater.Controller;
 using DeviceUpdater.Utils;
-using Calrefen.PageScanAPI;
+using Calrefen.TORMEREX.Utils.Utils;
+using Calrefen.FullPage;
 
 namespace DeviceUpdater.Model.Device
 {
@@ -134,7 +135,7 @@ namespace DeviceUpdater.Model.Device
                 if (_device != null)
                 {
                     TORMEREXDeviceData data = new TORMEREXDeviceData();
-                    data.Flags = TORMEREXDeviceDataFlag.Config;
+                    data.Flags = TORMEREXDeviceDataFlag.Configuration;
                     _device.RetrieveDeviceData(data, null);
                     returnValue = data.Configuration;
                 }
@@ -219,7 +220,7 @@ namespace DeviceUpdater.Model.Device
                         }
 
                         _bcr = new TORMEREXBcr(_device, i);
-                        if (_bcr.BcrEngineType == TORMEREXBcrEngineType.Barcode2D)
+                        if (_bcr.BcrEngineType == TORMEREXBcrEngineType.Hardware)
                         {
                             _barcodeEngineName = _bcr.BcrEngineName;
                             _barcodeFirmwareVersion = _bcr.FirmwareVersion;
@@ -310,7 +311,7 @@ namespace DeviceUpdater.Model.Device
                     TORMEREXDevice thisDevice = _device;
                     TORMEREXDeviceData data = new TORMEREXDeviceData();
                     data.Bootloader = bootloaderData;
-                    data.Flags = TORMEREXDeviceDataFlag.Boot;
+                    data.Flags = TORMEREXDeviceDataFlag.Bootloader;
                     // Whether the device restarts after the write follows
                     // _rebootAfterBootloaderUpdate, which defaults to true.
                     data.Reboot = this._rebootAfterBootloaderUpdate;
@@ -362,7 +363,7 @@ namespace DeviceUpdater.Model.Device
                     TORMEREXDevice thisDevice = _device;
                     TORMEREXDeviceData data = new TORMEREXDeviceData();
                     data.Configuration = configData;
-                    data.Flags = TORMEREXDeviceDataFlag.Config;
+                    data.Flags = TORMEREXDeviceDataFlag.Configuration;
                     // The restart after the write follows _rebootAfterConfigUpdate, which defaults
                     // to true.
                     data.Reboot = this._rebootAfterConfigUpdate;
@@ -574,7 +575,7 @@ namespace DeviceUpdater.Model.Device
                 try
                 {
                     display.ImageAddress = niAddress;
-                    display.ShowFlags = TORMEREXDisplayShowFlag.ImmediatelyVisible;
+                    display.ShowFlags = TORMEREXDisplayShowFlag.Image;
                     display.UseDisplay();
                 }
                 catch (Exception ex)
@@ -585,6 +586,55 @@ namespace DeviceUpdater.Model.Device
 
             if (_log.IsDebugEnabled)
                 _log.Debug(LogUtils.GetLeaveLog(MethodBase.GetCurrentMethod()));
+        }
+
+        /// <summary>
+        /// The features below are not offered by the TORMEREX devices; Penta4XDevice overrides the
+        /// license and smart-card-reader ones.
+        /// </summary>
+        public override DateTime GetDeviceClock()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Byte[] GetKeyValue(EepromKeys key)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Guid[] GetLicenseGuids()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void SetBuzzerVolume(BuzzerVolume buzzerVolume)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void SetDeviceClock(DateTime deviceClockDateTime)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Boolean SetFont(Byte[] fontData)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override Boolean SetLicense(String license)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override String ShowLicense(Guid guid)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override void SwitchScrMode(Boolean maintenance)
+        {
+            throw new NotImplementedException();
         }
         #endregion
 
@@ -652,7 +702,7 @@ namespace DeviceUpdater.Model.Device
                         // execution mode while no update package is being handled; otherwise the
                         // connection goes ahead without asking.
                         if (MainController.Instance.DeviceUpdatePackageHandlingProgress || 
-                            MainController.Instance.ExecutionMode != Enums.ExecutionModes.Normal ||
+                            MainController.Instance.ExecutionMode != ExecModes.Normal ||
                             MainController.Instance.GuiMessage("CALREFEN TORMEREX device detected.\r\n\r\nTORMEREX device type represents following CALREFEN devices:\r\n\r\n-" +
                             String.Join("\r\n-", _deviceTypeNames) + "\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices",
                             "PageScan device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -881,6 +931,16 @@ namespace DeviceUpdater.Model.Device
         /// Fires when firmware update progress changed.
         /// </summary>
         public override event EventHandler<UpdateProgressChangedEventArgs> FirmwareUpdateProgressChanged;
+
+        /// <summary>
+        /// Fires when a license update is finished.
+        /// </summary>
+        public override event EventHandler<UpdateFinishedEventArgs> LicenseSetFinished;
+
+        /// <summary>
+        /// Fires when license update progress changed.
+        /// </summary>
+        public override event EventHandler<UpdateProgressChangedEventArgs> LicenseSetProgressChanged;
         #endregion
 
         #region Protected methods

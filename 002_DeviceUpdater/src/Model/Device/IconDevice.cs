@@ -7,6 +7,7 @@ using Calrefen.Scan;
 using log4net;
 using DeviceUpdater.Controller;
 using DeviceUpdater.Utils;
+using Calrefen.TORMEREX.Utils.Utils;
 
 namespace DeviceUpdater.Model.Device
 {
@@ -498,7 +499,7 @@ namespace DeviceUpdater.Model.Device
                             // running. Otherwise the connection goes ahead unasked. Answering No
                             // closes the device and reports failure, so the search can move on.
                             if (MainController.Instance.DeviceUpdatePackageHandlingProgress
-                                || MainController.Instance.ExecutionMode != ExecutionModes.NormalMode
+                                || MainController.Instance.ExecutionMode != ExecModes.Normal
                                 || MainController.Instance.GuiMessage(
                                     @"CALREFEN Icon device detected." + "\r\n\r\n" +
                                     @"Icon device type represents following CALREFEN devices:" + "\r\n\r\n" +

@@ -1,5 +1,6 @@
 using DeviceUpdater.Controller;
 using DeviceUpdater.Utils;
+using Calrefen.TORMEREX.Utils.Utils;
 using log4net;
 using System;
 using System.ComponentModel;
@@ -843,7 +844,7 @@ namespace DeviceUpdater.Model.Device
                     // being processed. Otherwise the condition is false and the device is
                     // connected without a prompt.
                     if (!MainController.Instance.DeviceUpdatePackageHandlingProgress &&
-                        MainController.Instance.ExecutionMode == ExecutionModes.StandardGUI &&
+                        MainController.Instance.ExecutionMode == ExecModes.Normal &&
                         MainController.Instance.GuiMessage("CALREFEN PageScan device detected.\r\n" +
                         "\r\n" +
                         "PageScan device type represents following CALREFEN devices:\r\n" +

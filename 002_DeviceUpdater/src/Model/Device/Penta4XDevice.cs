@@ -1,6 +1,7 @@
 using Calrefen.TORMEREX;
 using DeviceUpdater.Controller;
 using DeviceUpdater.Utils;
+using Calrefen.TORMEREX.Utils.Utils;
 using log4net;
 using System;
 using System.Collections.Generic;
@@ -182,7 +183,7 @@ namespace DeviceUpdater.Model.Device {
                     TORMEREXDevice.ProgressHandler callback = OnFirmwareProgress;
                     TORMEREXDeviceData devicedata = new TORMEREXDeviceData();
                     devicedata.FirmwareBcr = barcodeFirmwareData;
-                    devicedata.Flags = TORMEREXDeviceDataFlag.BcrFirmware;
+                    devicedata.Flags = TORMEREXDeviceDataFlag.FirmwareBcr;
                     // Whether the device reboots after the barcode update follows the shared
                     // firmware-update setting.
                     devicedata.Reboot = _rebootAfterFirmwareUpdate;
@@ -215,7 +216,7 @@ namespace DeviceUpdater.Model.Device {
                 _device.RfidOperatingMode = TORMEREXRfidOperatingMode.Maintenance;
             }
             else {
-                _device.RfidOperatingMode = TORMEREXRfidOperatingMode.Scan;
+                _device.RfidOperatingMode = TORMEREXRfidOperatingMode.LeaveMaintenance;
             }
 
             if(_log.IsDebugEnabled) {

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Drawing;
 using DeviceUpdater.Utils;
+using Calrefen.TORMEREX.Utils.Utils;
 using DeviceUpdater.Controller;
 using System.Windows.Forms;
 namespace DeviceUpdater.Model.Device
@@ -235,7 +236,7 @@ namespace DeviceUpdater.Model.Device
 						// The confirmation prompt appears only in GUI mode and only while no
 						// update package is being handled. Otherwise the connection goes ahead
 						// without asking.
-						if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != DeviceUpdater.Controller.ExecutionMode.Gui || MainController.Instance.GuiMessage("CALREFEN SwipeReader device detected.\r\n\r\nSwipeReader device type represents following CALREFEN devices:\r\n\r\n-MPR\r\n-mini MPR\r\n-IDenty chrom\r\n-NEPTUN chrom\r\n-Keyboard\r\n-TabletKiosk\r\n-BGR04 GRSK/BPV/SBG\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SwipeReader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+						if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != DeviceUpdater.Controller.ExecModes.Normal || MainController.Instance.GuiMessage("CALREFEN SwipeReader device detected.\r\n\r\nSwipeReader device type represents following CALREFEN devices:\r\n\r\n-MPR\r\n-mini MPR\r\n-IDenty chrom\r\n-NEPTUN chrom\r\n-Keyboard\r\n-TabletKiosk\r\n-BGR04 GRSK/BPV/SBG\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SwipeReader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 						{
 							SwipeReaderDevice._log.Debug(string.Concat(this._deviceType.ToString(), " device connected. Receiving device information..."));
 							this.GetDeviceInfo();
@@ -257,7 +258,7 @@ namespace DeviceUpdater.Model.Device
 				else
 				{
 					SwipeReaderDevice._log.Debug(string.Concat(this._deviceType.ToString(), " device detected in VCOM mode. Switching to vendor mode..."));
-					if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != DeviceUpdater.Controller.ExecutionMode.Gui || MainController.Instance.GuiMessage("CALREFEN SwipeReader device detected.\r\n\r\nSwipeReader device type represents following CALREFEN devices:\r\n\r\n-MPR\r\n-mini MPR\r\n-IDenty chrom\r\n-NEPTUN chrom\r\n-Keyboard\r\n-TabletKiosk\r\n-BGR04 GRSK/BPV/SBG\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SwipeReader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+					if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != DeviceUpdater.Controller.ExecModes.Normal || MainController.Instance.GuiMessage("CALREFEN SwipeReader device detected.\r\n\r\nSwipeReader device type represents following CALREFEN devices:\r\n\r\n-MPR\r\n-mini MPR\r\n-IDenty chrom\r\n-NEPTUN chrom\r\n-Keyboard\r\n-TabletKiosk\r\n-BGR04 GRSK/BPV/SBG\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SwipeReader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 					{
 						// The VCOM port is closed only after the vendor-mode command is sent, and
 						// the device is reopened through the vendor API afterwards. The command
