@@ -1,0 +1,21 @@
+#!/usr/bin/env bash
+# Builds the native stand-ins (stubs/) and the solution; "./build.sh test" also runs the tests
+# under mono (in a virtual X display when none is set) and ends with "N passed, N failed".
+set -euo pipefail
+cd "$(dirname "$0")"
+make -s -C stubs
+dotnet build DeviceUpdater.slnx -nologo -v q -clp:ErrorsOnly
+if [ "${1:-}" = test ]; then
+  packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+  runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+  export LD_LIBRARY_PATH="$PWD/stubs/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}" MONO_IOMAP=all
+  xvfb=(); [ -n "${DISPLAY:-}" ] || xvfb=(xvfb-run -a -s "-screen 0 1280x1024x24")
+  status=0
+  "${xvfb[@]}" mono "$runner" DeviceUpdater.Tests/bin/Debug/net48/DeviceUpdater.Tests.dll -noshadow -xml TestResults.xml | tee TestResults.log || status=$?
+  python3 - <<'PY'
+import xml.etree.ElementTree as ET
+a = ET.parse("TestResults.xml").getroot().find("assembly")
+print(f"{a.get('passed')} passed, {int(a.get('failed')) + int(a.get('errors') or 0)} failed")
+PY
+  exit $status
+fi
