@@ -15,7 +15,7 @@
 #include <sys/stat.h>
 
 /* The next entry of STUB_DEVICES after *cursor (start with *cursor = NULL); 0 when none is left. */
-static int stub_next_device(const char **cursor, char *entry, size_t size)
+static inline int stub_next_device(const char **cursor, char *entry, size_t size)
 {
     const char *p = *cursor ? *cursor : getenv("STUB_DEVICES");
     while (p && *p == ';')
@@ -29,7 +29,7 @@ static int stub_next_device(const char **cursor, char *entry, size_t size)
 }
 
 /* 1 when an entry of STUB_DEVICES starts with prefix; its full text goes to entry if given. */
-static int stub_find_device(const char *prefix, char *entry, size_t size)
+static inline int stub_find_device(const char *prefix, char *entry, size_t size)
 {
     const char *cursor = NULL;
     char e[512];
@@ -43,7 +43,7 @@ static int stub_find_device(const char *prefix, char *entry, size_t size)
 }
 
 /* Path of an item of a device; creates the device's folder. */
-static void stub_path(const char *device, const char *item, char *path, size_t size)
+static inline void stub_path(const char *device, const char *item, char *path, size_t size)
 {
     const char *dir = getenv("STUB_STATE");
     char name[512];
@@ -61,7 +61,7 @@ static void stub_path(const char *device, const char *item, char *path, size_t s
 }
 
 /* The item's bytes (malloc'd, with a terminating zero not counted in *length); NULL if not kept. */
-static unsigned char *stub_read(const char *device, const char *item, size_t *length)
+static inline unsigned char *stub_read(const char *device, const char *item, size_t *length)
 {
     char path[1024];
     stub_path(device, item, path, sizeof path);
@@ -81,7 +81,7 @@ static unsigned char *stub_read(const char *device, const char *item, size_t *le
 }
 
 /* Keeps the item; 0 on success. */
-static int stub_write(const char *device, const char *item, const void *data, size_t length)
+static inline int stub_write(const char *device, const char *item, const void *data, size_t length)
 {
     char path[1024];
     stub_path(device, item, path, sizeof path);
@@ -94,7 +94,7 @@ static int stub_write(const char *device, const char *item, const void *data, si
 }
 
 /* The item as text without its line end (malloc'd), or a copy of fallback when not kept. */
-static char *stub_read_text(const char *device, const char *item, const char *fallback)
+static inline char *stub_read_text(const char *device, const char *item, const char *fallback)
 {
     char *text = (char *)stub_read(device, item, NULL);
     if (!text)
@@ -104,7 +104,7 @@ static char *stub_read_text(const char *device, const char *item, const char *fa
 }
 
 /* Removes the item. */
-static void stub_remove(const char *device, const char *item)
+static inline void stub_remove(const char *device, const char *item)
 {
     char path[1024];
     stub_path(device, item, path, sizeof path);
