@@ -8,7 +8,7 @@ dotnet build DeviceUpdater.slnx -nologo -v q -clp:ErrorsOnly
 if [ "${1:-}" = test ]; then
   packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
   runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-  export LD_LIBRARY_PATH="$PWD/stubs/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}" MONO_IOMAP=all
+  export LD_LIBRARY_PATH="$PWD/stubs/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}" MONO_IOMAP=all temp="${temp:-${TMPDIR:-/tmp}}"
   xvfb=(); [ -n "${DISPLAY:-}" ] || xvfb=(xvfb-run -a -s "-screen 0 1280x1024x24")
   status=0
   "${xvfb[@]}" mono "$runner" DeviceUpdater.Tests/bin/Debug/net48/DeviceUpdater.Tests.dll -noshadow -xml TestResults.xml | tee TestResults.log || status=$?

@@ -46,7 +46,7 @@ namespace DeviceUpdater.Tests
         {
             get
             {
-                Main window = Window;
+                MainController.MainForm = Window;
                 MainController.Instance.ExecutionMode = ExecModes.Silent;
                 return MainController.Instance;
             }

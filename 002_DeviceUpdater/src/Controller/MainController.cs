@@ -1856,14 +1856,14 @@ namespace DeviceUpdater.Controller
 
         /// <summary>
         /// Resolves a package entry name to an absolute path under the extraction folder and
-        /// rejects any entry that would land outside it. The trailing backslash on basePath matters
+        /// rejects any entry that would land outside it. The trailing separator on basePath matters
         /// for the prefix test: without it, an extract folder "C:\Temp\DUP" would accept
         /// "C:\Temp\DUPX\file", because that path also starts with "C:\Temp\DUP". The comparison
         /// ignores case because Windows paths do.
         /// </summary>
         private static string GetDupEntryPath(string extractPath, string entryName)
         {
-            string basePath = Path.GetFullPath(extractPath).TrimEnd('\\') + "\\";
+            string basePath = Path.GetFullPath(extractPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             // GetFullPath collapses "..\" segments before the prefix test. For example, entry
             // "..\x.txt" under "C:\T\DUP\" becomes "C:\T\x.txt", which fails the test.
             string fullPath = Path.GetFullPath(Path.Combine(basePath, entryName));
