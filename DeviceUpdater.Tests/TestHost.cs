@@ -20,12 +20,15 @@ namespace DeviceUpdater.Tests
 
         public static string StateDir { get; private set; }
 
-        /// <summary>The window, created once; MainController uses it as MainForm.</summary>
+        /// <summary>
+        /// The window, created again after a run that ended the program (Application.Exit closes
+        /// it); MainController uses it as MainForm.
+        /// </summary>
         public static Main Window
         {
             get
             {
-                if (_window == null)
+                if (_window == null || _window.IsDisposed)
                 {
                     var created = new ManualResetEvent(false);
                     var ui = new Thread(() =>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -217,6 +218,13 @@ namespace DeviceUpdater.Controller
                                 originalDeviceSetup.FwUpdateTimeoutSpecified = true;
                             }
 
+                            // The firmware step runs with the setup's force flag and timeout.
+                            foreach (DeviceUpdateStepFirmware firmware in originalDeviceSetup.Items.OfType<DeviceUpdateStepFirmware>())
+                            {
+                                firmware.ForceUpdate = originalDeviceSetup.ForceFwUpdate;
+                                firmware.UpdateTimeout = originalDeviceSetup.FwUpdateTimeout;
+                            }
+
                             switch (originalDeviceSetup.BeginWith)
                             {
                                 case DeviceUpdateStepType.Firmware:
@@ -344,7 +352,9 @@ namespace DeviceUpdater.Controller
                         }
                         else if (typeof(DeviceUpdateStepDisplayImage).IsAssignableFrom(step.GetType()))
                         {
-                            step.Value = PackageLocation + "\\DisplayImages\\" + step.Value;
+                            // Combined with the platform's separator: the image is opened by GDI+,
+                            // which does not map backslashes on other platforms.
+                            step.Value = Path.Combine(PackageLocation, "DisplayImages", step.Value);
                         }
                         else if (typeof(DeviceUpdateStepDisplayFont).IsAssignableFrom(step.GetType()))
                         {
