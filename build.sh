@@ -7,11 +7,16 @@ make -s -C stubs
 dotnet build DeviceUpdater.slnx -nologo -v q -clp:ErrorsOnly
 if [ "${1:-}" = test ]; then
   packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
-  runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+  # The runner is started from the tests' folder, where the program's files (Model/RfidConfig.xsd)
+  # lie beside it as beside DeviceUpdater.exe.
+  runner="$packages/xunit.runner.console/2.9.3/tools/net48"
+  tests=DeviceUpdater.Tests/bin/Debug/net48
+  cp "$runner"/xunit.console.exe "$runner"/xunit.console.exe.config "$runner"/xunit.runner.*.dll "$tests"/
   export LD_LIBRARY_PATH="$PWD/stubs/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}" MONO_IOMAP=all temp="${temp:-${TMPDIR:-/tmp}}"
   xvfb=(); [ -n "${DISPLAY:-}" ] || xvfb=(xvfb-run -a -s "-screen 0 1280x1024x24")
   status=0
-  "${xvfb[@]}" mono "$runner" DeviceUpdater.Tests/bin/Debug/net48/DeviceUpdater.Tests.dll -noshadow -xml TestResults.xml | tee TestResults.log || status=$?
+  rm -f TestResults.xml
+  "${xvfb[@]}" mono "$tests/xunit.console.exe" "$tests/DeviceUpdater.Tests.dll" -noshadow -xml TestResults.xml | tee TestResults.log || status=$?
   python3 - <<'PY'
 import xml.etree.ElementTree as ET
 a = ET.parse("TestResults.xml").getroot().find("assembly")

@@ -171,7 +171,7 @@ namespace DeviceUpdater
                 }
                 tsmiConnection.Text = connected ? "Disconnect" : "Connect";
                 tsmiDevice.Enabled = connected;
-                tsmiFirmware.Enabled = connected && device.SupportsFirmware;
+                tsmiFirmware.Enabled = connected && (device.SupportsFirmware || device.SupportsFirmwareStreamUpdate);
                 tsmiConfigUpdate.Enabled = connected && device.SupportsConfigSet;
                 tsmiConfigSave.Enabled = connected && device.SupportsConfigGet;
                 tsmiBootloader.Enabled = connected && device.SupportsBootloader;
@@ -224,11 +224,7 @@ namespace DeviceUpdater
 
         internal void UpdateBootloader(string file)
         {
-            RunOperation("Bootloader update", () =>
-            {
-                Controller.SetBootloader(file);
-                return true;
-            });
+            RunOperation("Bootloader update", () => Controller.SetBootloader(File.ReadAllBytes(file)));
         }
 
         internal void UpdateBarcodeFirmware(string file)
@@ -353,7 +349,16 @@ namespace DeviceUpdater
 
         internal void Reboot()
         {
-            RunOperation("Reboot", () => Done(Device.Reboot(), "Device rebooted"));
+            RunOperation("Reboot", () =>
+            {
+                // The device restarts and is connected again by a Connection click.
+                bool rebooted = Device.Reboot();
+                if (rebooted)
+                {
+                    Controller.Disconnect();
+                }
+                return Done(rebooted, "Device rebooted");
+            });
         }
 
         private static MainController Controller

@@ -1,7 +1,7 @@
 // Stand-in for the swipe reader's VCOM API (Calrefen.SwipeReaderVcomAPI), an outside library that
 // cannot be had here: the members DeviceUpdater calls, over a simulated swipe reader (STUB_DEVICES
 // entry "SWIPE") whose mode is kept in STUB_STATE (item "mode": "vcom", the default, or "vendor";
-// the vendor-mode stand-in libMPR8200DevAPI reads the same item).
+// the vendor-mode stand-in libMPR8200DevAPI reads the same item, and its Reset writes "vcom" back).
 using Stubs;
 
 namespace Calrefen.SwipeReaderVcomAPI
@@ -44,6 +44,10 @@ namespace Calrefen.SwipeReaderVcomAPI
             {
                 StubState.WriteText(StubState.Find("SWIPE"), "mode", "vendor");
                 Log(2, "VComGotoVendorMode", "switched to vendor mode");
+            }
+            else
+            {
+                Log(0, "VComGotoVendorMode", "VCOM port not open");
             }
         }
 

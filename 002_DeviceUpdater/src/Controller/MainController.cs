@@ -2316,6 +2316,7 @@ namespace DeviceUpdater.Controller
                                     if (dusDf.Reboot)
                                     {
                                         Device.Reboot();
+                                        Disconnect();
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Reconnect;
                                     }
                                     else
@@ -2349,6 +2350,7 @@ namespace DeviceUpdater.Controller
                                     if (dusDi.Reboot)
                                     {
                                         Device.Reboot();
+                                        Disconnect();
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Reconnect;
                                     }
                                     else
@@ -2456,6 +2458,7 @@ namespace DeviceUpdater.Controller
                                         if (dusLi.Reboot)
                                         {
                                             Device.Reboot();
+                                            Disconnect();
                                             _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Reconnect;
                                         }
                                         else

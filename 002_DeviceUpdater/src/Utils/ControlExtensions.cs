@@ -9,10 +9,15 @@ namespace DeviceUpdater.Utils
     internal static class ControlExtensions
     {
         /// <summary>
-        /// Runs the code on the thread that owns the control, waiting for it to finish.
+        /// Runs the code on the thread that owns the control, waiting for it to finish; nothing once
+        /// the control is closed.
         /// </summary>
         public static void UIThread(this Control control, Action code)
         {
+            if (control.IsDisposed)
+            {
+                return;
+            }
             if (control.InvokeRequired)
             {
                 control.Invoke(code);

@@ -309,10 +309,9 @@ namespace DeviceUpdater.Model.Device
             bool returnValue = false;
             try
             {
-                // Reboot reports no result code, so this method always returns false even when the
-                // call succeeds.
+                // Reboot reports no result code, so a call that returns counts as success.
                 _device.Reboot();
-                //no result codes 
+                returnValue = true;
             }
             catch (Exception exc)
             {
