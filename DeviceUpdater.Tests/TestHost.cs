@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using DeviceUpdater.Controller;
@@ -88,6 +90,27 @@ namespace DeviceUpdater.Tests
                 Monitor.Wait(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex, 120000);
             }
             return controller.Device;
+        }
+
+        /// <summary>
+        /// Starts DeviceUpdater.exe with the arguments as a user does, with the stand-ins set up here,
+        /// and returns its exit code once it has ended by itself.
+        /// </summary>
+        public static int RunProgram(params string[] args)
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceUpdater.exe");
+            var start = new ProcessStartInfo("mono", string.Join(" ", new[] { exe }.Concat(args).Select(a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            using (Process program = Process.Start(start))
+            {
+                program.OutputDataReceived += (s, e) => { };
+                program.BeginOutputReadLine();
+                Assert.True(program.WaitForExit(240000), "the program did not end");
+                return program.ExitCode;
+            }
         }
 
         /// <summary>Runs start and waits until the finish event, subscribed by subscribe, arrives.</summary>

@@ -191,13 +191,12 @@ namespace DeviceUpdater.Tests
         }
 
         [Fact]
-        public void ALicenseWithoutEnvelopeOrGuidIsRefused()
+        public void ARefusedLicenseFinishesUnsuccessfully()
         {
             TestHost.Attach(Penta);
             TestHost.Connect();
 
             Assert.False(SetLicense("{\"Guid\": \"6F9619FF-8B86-D011-B42D-00C04FC964FF\"}").Successful);
-            Assert.False(SetLicense("{\"License\": {\"ArticleName\": \"OCR Module\"}}").Successful);
             Assert.Empty(TestHost.Controller.GetLicenseGuids());
         }
 

@@ -57,8 +57,17 @@ namespace DeviceUpdater.Controller
     /// </summary>
     public class DeviceUpdate
     {
+        private string[] _setupRegex = new string[0];
+
+        /// <summary>
+        /// Empty, not null, when the setup names no regex: it then matches every device.
+        /// </summary>
         [XmlElement("SetupRegex")]
-        public string[] SetupRegex = new string[0];
+        public string[] SetupRegex
+        {
+            get { return _setupRegex; }
+            set { _setupRegex = value ?? new string[0]; }
+        }
 
         public DeviceUpdateStepType BeginWith;
 
