@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Builds the native stand-ins (stubs/) and the solution; "./build.sh test" also runs the tests
-# under mono (in a virtual X display of its own when none is set) and ends with "N passed, N failed".
+# under mono (under xvfb-run when no display is set) and ends with "N passed, N failed".
 set -euo pipefail
 cd "$(dirname "$0")"
 make -s -C stubs
@@ -13,17 +13,10 @@ if [ "${1:-}" = test ]; then
   tests=DeviceUpdater.Tests/bin/Debug/net48
   cp "$runner"/xunit.console.exe "$runner"/xunit.console.exe.config "$runner"/xunit.runner.*.dll "$tests"/
   export LD_LIBRARY_PATH="$PWD/stubs/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}" MONO_IOMAP=all temp="${temp:-${TMPDIR:-/tmp}}"
-  if [ -z "${DISPLAY:-}" ]; then
-    # A virtual X display of its own, on the first free display number.
-    n=90; while [ -e /tmp/.X$n-lock ] || [ -e /tmp/.X11-unix/X$n ]; do n=$((n + 1)); done
-    Xvfb :$n -screen 0 1280x1024x24 -nolisten tcp -ac >/dev/null 2>&1 &
-    trap "kill $! 2>/dev/null" EXIT
-    for i in $(seq 100); do [ -e /tmp/.X11-unix/X$n ] && break; sleep 0.1; done
-    export DISPLAY=:$n
-  fi
+  xvfb=(); [ -n "${DISPLAY:-}" ] || xvfb=(xvfb-run -a -s "-screen 0 1280x1024x24")
   status=0
   rm -f TestResults.xml
-  mono "$tests/xunit.console.exe" "$tests/DeviceUpdater.Tests.dll" -noshadow -xml TestResults.xml | tee TestResults.log || status=$?
+  "${xvfb[@]}" mono "$tests/xunit.console.exe" "$tests/DeviceUpdater.Tests.dll" -noshadow -xml TestResults.xml | tee TestResults.log || status=$?
   python3 - <<'PY'
 import xml.etree.ElementTree as ET
 a = ET.parse("TestResults.xml").getroot().find("assembly")

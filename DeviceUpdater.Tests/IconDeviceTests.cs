@@ -23,12 +23,6 @@ namespace DeviceUpdater.Tests
             return TestHost.Connect();
         }
 
-        private static void Keep(string item, string text)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(TestHost.Kept(Icon, item)));
-            File.WriteAllText(TestHost.Kept(Icon, item), text);
-        }
-
         /// <summary>Waits until MainController has dropped the device, as it does after an update.</summary>
         private static void WaitForDisconnect(MainController controller)
         {
@@ -49,12 +43,12 @@ namespace DeviceUpdater.Tests
         public void ScanFindsTheIconDeviceAndShowsItsPropertiesAndEeprom()
         {
             TestHost.Attach(Icon);
-            Keep("firmware_version", "2.14");
-            Keep("firmware_compile_date", "Mar  5 2025");
-            Keep("firmware_compile_time", "08:15:00");
-            Keep("serial_number", "IC4711");
-            Keep("production_id", "P-77");
-            Keep("pcb_revision", "1.4");
+            TestHost.Keep(Icon, "firmware_version", "2.14");
+            TestHost.Keep(Icon, "firmware_compile_date", "Mar  5 2025");
+            TestHost.Keep(Icon, "firmware_compile_time", "08:15:00");
+            TestHost.Keep(Icon, "serial_number", "IC4711");
+            TestHost.Keep(Icon, "production_id", "P-77");
+            TestHost.Keep(Icon, "pcb_revision", "1.4");
 
             CalrefenDevice device = TestHost.Connect();
             try
@@ -86,8 +80,8 @@ namespace DeviceUpdater.Tests
         public void EepromKeysAreReadFromTheDevice()
         {
             TestHost.Attach(Icon);
-            Keep("serial_number", "IC0815");
-            Keep("pcb_revision", "2.3");
+            TestHost.Keep(Icon, "serial_number", "IC0815");
+            TestHost.Keep(Icon, "pcb_revision", "2.3");
             CalrefenDevice device = TestHost.Connect();
             try
             {
@@ -154,12 +148,13 @@ namespace DeviceUpdater.Tests
         [Fact]
         public void BootloaderUpdateIsRefusedSinceIconDeviceDoesNotImplementIt()
         {
-            // IconDevice sets SupportsBootloader, but its SetBootloader throws NotSupportedException,
-            // which MainController reports as a refused update.
+            // IconDevice's SetBootloader throws NotSupportedException: the window does not offer it.
             MainController controller = TestHost.Controller;
             ConnectIcon();
             try
             {
+                Assert.True(TestHost.Window.tsmiFirmware.Enabled);
+                Assert.False(TestHost.Window.tsmiBootloader.Enabled);
                 Assert.False(controller.SetBootloader(new byte[] { 1, 2, 3 }));
                 Assert.False(File.Exists(TestHost.Kept(Icon, "firmware.bin")));
             }
@@ -240,7 +235,7 @@ namespace DeviceUpdater.Tests
         public void ABlockedDeviceIsNotConnected()
         {
             TestHost.Attach(Icon);
-            Keep("blocked", "");
+            TestHost.Keep(Icon, "blocked", "");
             Assert.Null(TestHost.Connect());
         }
 

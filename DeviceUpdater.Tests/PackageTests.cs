@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using DeviceUpdater.Controller;
 using Ionic.Zip;
 using Xunit;
@@ -32,7 +33,7 @@ namespace DeviceUpdater.Tests
                 zip.AddEntry("UpdatePackageInfo.txt", "Test package");
                 for (int i = 0; i < entriesAndContents.Length; i += 2)
                 {
-                    zip.AddEntry(entriesAndContents[i], entriesAndContents[i + 1]);
+                    zip.AddEntry(entriesAndContents[i], Encoding.UTF8.GetBytes(entriesAndContents[i + 1]));
                 }
                 zip.Save(path);
             }
@@ -62,6 +63,22 @@ namespace DeviceUpdater.Tests
             Assert.Contains("Device reconnected", log);
             Assert.Contains("Device update successful", log);
             Assert.False(Directory.Exists(Path.Combine(Environment.GetEnvironmentVariable("temp"), "DeviceUpdater", "DUP")));
+        }
+
+        [Fact]
+        public void AStepTheDeviceRefusesEndsTheRunInItsErrorStep()
+        {
+            TestHost.Attach(QueueBuster);
+            string logDir = Path.Combine(TestHost.StateDir, "logs");
+            // The stand-in refuses an empty configuration once the update has started.
+            Run(Package(Config("<UpdateLogDir>" + logDir + "</UpdateLogDir>",
+                               "<Configuration Order=\"1\">empty.xml</Configuration><Firmware Order=\"2\">fw.ldr</Firmware>"),
+                        "Configuration/empty.xml", "", "Firmware/fw.ldr", Firmware));
+
+            string log = File.ReadAllText(Directory.GetFiles(logDir, "DUP_*.log").Single());
+            Assert.Contains("Error: Configuration update failed", log);
+            Assert.DoesNotContain("Next update: Firmware", log);
+            Assert.False(File.Exists(TestHost.Kept(QueueBuster, "firmware.bin")));
         }
 
         [Fact]

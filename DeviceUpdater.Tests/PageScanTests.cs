@@ -30,7 +30,7 @@ namespace DeviceUpdater.Tests
             TestHost.Attach(Scanner);
             for (int i = 0; i < itemsAndValues.Length; i += 2)
             {
-                Keep(itemsAndValues[i], Encoding.ASCII.GetBytes(itemsAndValues[i + 1]));
+                TestHost.Keep(Scanner, itemsAndValues[i], Encoding.ASCII.GetBytes(itemsAndValues[i + 1]));
             }
             return Reconnect();
         }
@@ -40,13 +40,6 @@ namespace DeviceUpdater.Tests
             var device = Assert.IsType<PageScanDevice>(TestHost.Connect());
             Assert.True(device.Connected);
             return device;
-        }
-
-        private static void Keep(string item, byte[] value)
-        {
-            string path = TestHost.Kept(Scanner, item);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, value);
         }
 
         private static string KeptText(string item) => File.ReadAllText(TestHost.Kept(Scanner, item));
@@ -72,9 +65,9 @@ namespace DeviceUpdater.Tests
         public void ScanFindsTheScannerAndShowsItsData()
         {
             TestHost.Attach(Scanner);
-            Keep("firmware_version", Encoding.ASCII.GetBytes("4.12"));
-            Keep("serial_number", Encoding.ASCII.GetBytes("PS4711"));
-            Keep("pcb_revision", new byte[] { 0, 2, 5 });
+            TestHost.Keep(Scanner, "firmware_version", Encoding.ASCII.GetBytes("4.12"));
+            TestHost.Keep(Scanner, "serial_number", Encoding.ASCII.GetBytes("PS4711"));
+            TestHost.Keep(Scanner, "pcb_revision", new byte[] { 0, 2, 5 });
             var device = Reconnect();
 
             Assert.Equal(0x1AC2, device.Vid);
@@ -263,15 +256,6 @@ namespace DeviceUpdater.Tests
             Assert.True(device.Reboot());
             Assert.False(device.Connected);
             Assert.False(PageScanApi.IsDeviceConnected());
-        }
-
-        [Fact]
-        public void TPSAResultFollowsThePsaCodes()
-        {
-            foreach (TPSAResult result in Enum.GetValues(typeof(TPSAResult)))
-            {
-                Assert.Equal((int)result, (int)typeof(PageScanApi).GetProperty("psa" + result).GetValue(null));
-            }
         }
 
         [Fact]

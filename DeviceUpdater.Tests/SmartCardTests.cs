@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DeviceUpdater.Controller;
 using DeviceUpdater.Model.Device;
 using Xunit;
@@ -27,12 +28,12 @@ namespace DeviceUpdater.Tests
         public void ConnectReadsFirmwareDataAndEepromValues()
         {
             TestHost.Attach(Scr);
-            Keep("firmware_version", "2.17");
-            Keep("firmware_compile_date", "Mar 03 2026");
-            Keep("firmware_compile_time", "08:15:00");
-            Keep("serial_number", "SC123456");
-            Keep("production_id", "P77");
-            Keep("pcb_revision", new byte[] { 0, 3, 2 });
+            TestHost.Keep(Scr, "firmware_version", "2.17");
+            TestHost.Keep(Scr, "firmware_compile_date", "Mar 03 2026");
+            TestHost.Keep(Scr, "firmware_compile_time", "08:15:00");
+            TestHost.Keep(Scr, "serial_number", "SC123456");
+            TestHost.Keep(Scr, "production_id", "P77");
+            TestHost.Keep(Scr, "pcb_revision", new byte[] { 0, 3, 2 });
 
             CalrefenDevice device = TestHost.Connect();
 
@@ -101,13 +102,18 @@ namespace DeviceUpdater.Tests
             controller.RfidConfigUpdateProgressChanged += onProgress;
             try
             {
-                UpdateFinishedEventArgs finish = TestHost.RunToFinish(h => controller.RfidConfigUpdateFinished += h,
-                                                                      () => Assert.True(controller.SetRfidConfig(WriteFile(RfidConfig))));
+                // The same file twice: the first update leaves it closed.
+                string file = TestHost.WriteFile("rfid.xml", RfidConfig);
+                for (int i = 0; i < 2; i++)
+                {
+                    UpdateFinishedEventArgs finish = TestHost.RunToFinish(h => controller.RfidConfigUpdateFinished += h,
+                                                                          () => Assert.True(controller.SetRfidConfig(file)));
+                    Assert.True(finish.Successful);
+                }
 
-                Assert.True(finish.Successful);
-                Assert.Equal(new[] { 33, 66, 100 }, progress);
-                Assert.Equal(new[] { "FF680008010301", "FF680019010001", "FF82000006A0A1A2A3A4A5" },
-                             File.ReadAllLines(TestHost.Kept(Scr, "apdus")));
+                Assert.Equal(new[] { 33, 66, 100, 33, 66, 100 }, progress);
+                string[] apdus = { "FF680008010301", "FF680019010001", "FF82000006A0A1A2A3A4A5" };
+                Assert.Equal(apdus.Concat(apdus), File.ReadAllLines(TestHost.Kept(Scr, "apdus")));
             }
             finally
             {
@@ -121,7 +127,7 @@ namespace DeviceUpdater.Tests
             TestHost.Attach(Scr);
             TestHost.Connect();
             // An odd number of hex digits is against RfidConfig.xsd.
-            string file = WriteFile(RfidConfig.Replace("FF680019010001", "FF68001901000"));
+            string file = TestHost.WriteFile("rfid.xml", RfidConfig.Replace("FF680019010001", "FF68001901000"));
 
             Assert.Equal("XML file is not valid!", Assert.Throws<Exception>(() => TestHost.Controller.SetRfidConfig(file)).Message);
             Assert.False(File.Exists(TestHost.Kept(Scr, "apdus")));
@@ -145,25 +151,6 @@ namespace DeviceUpdater.Tests
 
             TestHost.Attach(Scr);
             Assert.Null(RfidReaderFactory.CreateRfidReader(0x1ACA, 0x0205));
-        }
-
-        private static void Keep(string item, string text)
-        {
-            Keep(item, System.Text.Encoding.ASCII.GetBytes(text));
-        }
-
-        private static void Keep(string item, byte[] data)
-        {
-            string path = TestHost.Kept(Scr, item);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, data);
-        }
-
-        private static string WriteFile(string xml)
-        {
-            string file = Path.Combine(TestHost.StateDir, "rfid.xml");
-            File.WriteAllText(file, xml);
-            return file;
         }
 
         /// <summary>Reaches the reader's response parsing.</summary>

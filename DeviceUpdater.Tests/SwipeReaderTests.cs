@@ -23,12 +23,6 @@ namespace DeviceUpdater.Tests
             get { return TestHost.Controller; }
         }
 
-        private static void Keep(string item, string text)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(TestHost.Kept(Swipe, item)));
-            File.WriteAllText(TestHost.Kept(Swipe, item), text);
-        }
-
         private static string Mode
         {
             get { return File.ReadAllText(TestHost.Kept(Swipe, "mode")); }
@@ -57,7 +51,7 @@ namespace DeviceUpdater.Tests
         public void ScanSwitchesReaderFromVcomToVendorModeAndShowsItsData()
         {
             TestHost.Attach(Swipe);
-            Keep("firmware_version", "18.3");
+            TestHost.Keep(Swipe, "firmware_version", "18.3");
 
             SwipeReaderDevice device = Connect();
 
@@ -75,7 +69,7 @@ namespace DeviceUpdater.Tests
         public void ScanOpensReaderAlreadyInVendorModeDirectly()
         {
             TestHost.Attach(Swipe);
-            Keep("mode", "vendor");
+            TestHost.Keep(Swipe, "mode", "vendor");
 
             Connect();
 
@@ -172,7 +166,7 @@ namespace DeviceUpdater.Tests
         public void ForceRelapseToVcomModeRebootsReaderLeftInVendorMode()
         {
             TestHost.Attach(Swipe);
-            Keep("mode", "vendor");
+            TestHost.Keep(Swipe, "mode", "vendor");
 
             Controller.ForceSwipeReaderDevicesReplapseToVComMode();
 

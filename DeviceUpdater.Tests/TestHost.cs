@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using DeviceUpdater.Controller;
@@ -78,6 +79,27 @@ namespace DeviceUpdater.Tests
                 device = device.Replace(c, '_');
             }
             return Path.Combine(StateDir, device, item);
+        }
+
+        /// <summary>Sets up an item that a stand-in keeps for a device.</summary>
+        public static void Keep(string device, string item, string text)
+        {
+            Keep(device, item, Encoding.UTF8.GetBytes(text));
+        }
+
+        public static void Keep(string device, string item, byte[] data)
+        {
+            string path = Kept(device, item);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, data);
+        }
+
+        /// <summary>Writes a file of the test's own into its folder and returns its path.</summary>
+        public static string WriteFile(string name, string text)
+        {
+            string path = Path.Combine(StateDir, name);
+            File.WriteAllText(path, text);
+            return path;
         }
 
         /// <summary>Scans as a Connection click does and waits for the result.</summary>

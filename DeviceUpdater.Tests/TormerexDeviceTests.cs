@@ -36,9 +36,9 @@ namespace DeviceUpdater.Tests
         public void TheScanFindsTheDeviceAndShowsItsData(string path, CalrefenDeviceTypes type, int pid, string engine)
         {
             TestHost.Attach(path);
-            Keep(path, "firmware_version", "7.2A");
-            Keep(path, "firmware_compile_date", "Feb 02 2026");
-            Keep(path, "production_id", "P-42");
+            TestHost.Keep(path, "firmware_version", "7.2A");
+            TestHost.Keep(path, "firmware_compile_date", "Feb 02 2026");
+            TestHost.Keep(path, "production_id", "P-42");
             File.WriteAllBytes(TestHost.Kept(path, "pcb_revision"), new byte[] { 9, 3, 1 });
 
             CalrefenDevice device = TestHost.Connect();
@@ -61,7 +61,7 @@ namespace DeviceUpdater.Tests
         {
             TestHost.Attach(QueueBuster);
             TestHost.Connect();
-            string file = WriteFile("fw.ldr", ":FW-Version_ 3.18\r\nfirmware");
+            string file = TestHost.WriteFile("fw.ldr", ":FW-Version_ 3.18\r\nfirmware");
 
             List<int> progress = Update("Firmware", () => TestHost.Controller.SetFirmware(file));
 
@@ -76,7 +76,7 @@ namespace DeviceUpdater.Tests
         {
             TestHost.Attach(Penta);
             Assert.False(TestHost.Connect().SupportsFirmware);
-            string file = WriteFile("penta.fw", ":FW-Version_ 11110101.36\r\n" + new string('x', 3000));
+            string file = TestHost.WriteFile("penta.fw", ":FW-Version_ 11110101.36\r\n" + new string('x', 3000));
 
             using (var stream = new FileStream(file, FileMode.Open, FileAccess.Read))
             {
@@ -93,7 +93,7 @@ namespace DeviceUpdater.Tests
         {
             TestHost.Attach(Bgr04);
             Assert.Contains("SerialNumber=\"C0401\"", Encoding.UTF8.GetString(TestHost.Connect().GetConfig()));
-            string file = WriteFile("config.xml", "<Configuration Beep=\"2\" />");
+            string file = TestHost.WriteFile("config.xml", "<Configuration Beep=\"2\" />");
 
             Update("Config", () => TestHost.Controller.SetConfig(file));
 
@@ -105,7 +105,7 @@ namespace DeviceUpdater.Tests
         {
             TestHost.Attach(Id1);
             TestHost.Connect();
-            string file = WriteFile("boot.bin", "bootloader 2");
+            string file = TestHost.WriteFile("boot.bin", "bootloader 2");
 
             Update("Bootloader", () => TestHost.Controller.SetBootloader(File.ReadAllBytes(file)));
 
@@ -118,7 +118,7 @@ namespace DeviceUpdater.Tests
             TestHost.Attach(Penta);
             CalrefenDevice device = TestHost.Connect();
             Assert.Equal("smoc", device.BarcodeFirmwareFileExtension);
-            string file = WriteFile("engine.smoc", ":FW-Version_ 1.5\nengine");
+            string file = TestHost.WriteFile("engine.smoc", ":FW-Version_ 1.5\nengine");
 
             Update("Firmware", () => TestHost.Controller.SetBarcodeFirmware(file));
 
@@ -246,7 +246,7 @@ namespace DeviceUpdater.Tests
         public void PentaStreamAndBarcodeFirmwareRulesFollowTheFirmwareVersion(string firmware, bool stream, bool barcode)
         {
             TestHost.Attach(Penta);
-            Keep(Penta, "firmware_version", firmware);
+            TestHost.Keep(Penta, "firmware_version", firmware);
 
             CalrefenDevice device = TestHost.Connect();
 
@@ -254,19 +254,6 @@ namespace DeviceUpdater.Tests
             Assert.Equal(barcode, device.SupportsBarcodeFirmwareUpdate);
         }
 
-        private static void Keep(string device, string item, string text)
-        {
-            string path = TestHost.Kept(device, item);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, text);
-        }
-
-        private static string WriteFile(string name, string text)
-        {
-            string path = Path.Combine(TestHost.StateDir, name);
-            File.WriteAllText(path, text);
-            return path;
-        }
 
         private static UpdateFinishedEventArgs SetLicense(string license)
         {

@@ -471,7 +471,8 @@ namespace DeviceUpdater
         }
 
         /// <summary>
-        /// Shows the end of an operation; outside update packages also in a message box.
+        /// Shows the end of an operation; outside update packages also in a message box, while one
+        /// runs a failure ends it.
         /// </summary>
         private void ShowFinished(string operation, UpdateFinishedEventArgs e)
         {
@@ -481,6 +482,11 @@ namespace DeviceUpdater
             {
                 MainController.Instance.GuiMessage(text, operation, MessageBoxButtons.OK,
                                                    e.Successful ? MessageBoxIcon.Information : MessageBoxIcon.Error);
+            }
+            else if (!e.Successful)
+            {
+                // The package run ends through its Error step.
+                MainController.Instance.AsyncDupHandlingErrorMessage = text;
             }
         }
 

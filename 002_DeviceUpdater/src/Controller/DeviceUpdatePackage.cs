@@ -108,10 +108,10 @@ namespace DeviceUpdater.Controller
     public class DeviceUpdateStepFirmware : DeviceUpdateStep
     {
         /// <summary>
-        /// Milliseconds to wait for the device to reboot after the update.
+        /// Milliseconds to wait for the device to reboot after the update; 15 minutes when not given.
         /// </summary>
         [XmlAttribute]
-        public int UpdateTimeout;
+        public int UpdateTimeout = 900000;
 
         [XmlAttribute]
         public bool ForceUpdate;

@@ -1039,12 +1039,17 @@ namespace DeviceUpdater.Controller
                 _log.Debug(LogUtils.GetParamLog("RfidConfigFile", RfidConfigFile));
             }
             XDocument doc = new XDocument();
-            XmlTextReader schemaRdr = new XmlTextReader(System.IO.Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), @"Model\RfidConfig.xsd"));
-            XmlSchema schema = XmlSchema.Read(schemaRdr, null);
-            var inXmlStream = new FileStream(RfidConfigFile, FileMode.Open);
-            var inXmlReader = new XmlTextReader(inXmlStream);
-            inXmlReader.XmlResolver = null;
-            doc = XDocument.Load(inXmlReader);
+            XmlSchema schema;
+            using (XmlTextReader schemaRdr = new XmlTextReader(System.IO.Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), @"Model\RfidConfig.xsd")))
+            {
+                schema = XmlSchema.Read(schemaRdr, null);
+            }
+            using (var inXmlStream = new FileStream(RfidConfigFile, FileMode.Open, FileAccess.Read))
+            using (var inXmlReader = new XmlTextReader(inXmlStream))
+            {
+                inXmlReader.XmlResolver = null;
+                doc = XDocument.Load(inXmlReader);
+            }
             var result = false;
             if (doc.Validate(schema))
             {
@@ -2335,8 +2340,8 @@ namespace DeviceUpdater.Controller
                                 }
                                 break;
                             // waitDuration, interval and timeout are not set for display images,
-                            // so they stay at 0. With a zero timeout, DupDisconnectWait's first
-                            // poll already reaches the limit if the device is still connected.
+                            // so they stay at 0: the Disconnect() after the reboot lets
+                            // DupDisconnectWait return at once.
                             case DeviceUpdateStepType.DisplayImage:
                                 DeviceUpdateStepDisplayImage dusDi = (DeviceUpdateStepDisplayImage)updStep;
                                 deviceDisconnectAwaited = dusDi.Reboot;

@@ -13,6 +13,7 @@ namespace DeviceUpdater.Utils
         private const int SCARD_SCOPE_USER = 0;
         private const int SCARD_SHARE_DIRECT = 3;
         private const int SCARD_LEAVE_CARD = 0;
+        private const int SCARD_E_NO_READERS_AVAILABLE = unchecked((int)0x8010002E);
         /// <summary>
         /// SCARD_CTL_CODE(3500): the reader's escape command.
         /// </summary>
@@ -42,12 +43,17 @@ namespace DeviceUpdater.Utils
 
         /// <summary>
         /// The names of the readers; the library returns them as one buffer of zero-terminated
-        /// names.
+        /// names. No reader attached is an empty list.
         /// </summary>
         public static string[] ListReaders(IntPtr context)
         {
             int size = 0;
-            ThrowIfFail(SCardListReaders(context, null, null, ref size));
+            int result = SCardListReaders(context, null, null, ref size);
+            if (result == SCARD_E_NO_READERS_AVAILABLE)
+            {
+                return new string[0];
+            }
+            ThrowIfFail(result);
             byte[] buffer = new byte[size];
             ThrowIfFail(SCardListReaders(context, null, buffer, ref size));
             return Encoding.ASCII.GetString(buffer, 0, size).Split(new[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);

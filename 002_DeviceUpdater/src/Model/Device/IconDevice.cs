@@ -80,7 +80,7 @@ namespace DeviceUpdater.Model.Device
                 _supportsConfigGet = false;
                 _supportsConfigSet = false;
                 _supportsFirmware = true;
-                _supportsBootloader = true;
+                _supportsBootloader = false;
                 _supportsEeprom = true;
                 _supportsDisplay = false;
                 _supportsFont = false;
