@@ -185,12 +185,20 @@ namespace Calrefen.Scan
             return Encoding.UTF8.GetString(license);
         }
 
-        /// <summary>Stores a license file (the envelope {"License": {...}}) under the license's Guid.</summary>
+        /// <summary>
+        /// Stores a license file (the envelope {"License": {...}}) under the license's Guid when its
+        /// DeviceSerialNumbers lists the device's serial number.
+        /// </summary>
         public void Store(string license)
         {
             string entry = _device.ConnectedEntry;
             JToken inner = JObject.Parse(license)["License"];
             Guid guid = Guid.Parse((string)inner["Guid"]);
+            string serialNumber = _device.SerialNumber;
+            if (!(inner["DeviceSerialNumbers"] is JArray serialNumbers) || !serialNumbers.Any(s => (string)s == serialNumber))
+            {
+                throw new ArgumentException("license " + guid + " does not list serial number " + serialNumber);
+            }
             StubState.WriteText(entry, "license_" + guid, inner.ToString());
             Runtime.Log(LogLevel.Info, "License " + guid + " stored");
         }
@@ -283,13 +291,19 @@ namespace Calrefen.Scan
             }
         }
 
+        /// <summary>The kept serial_number, else ICON0001.</summary>
+        internal string SerialNumber
+        {
+            get { return StubState.ReadText(ConnectedEntry, "serial_number", "ICON0001"); }
+        }
+
         public byte[] EepromGet(ushort key)
         {
             string entry = ConnectedEntry;
             switch (key)
             {
                 case 0:
-                    return Encoding.ASCII.GetBytes(StubState.ReadText(entry, "serial_number", "ICON0001"));
+                    return Encoding.ASCII.GetBytes(SerialNumber);
                 case 1:
                     return Encoding.ASCII.GetBytes(StubState.ReadText(entry, "production_id", "ICON-01"));
                 case 2:

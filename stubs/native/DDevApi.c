@@ -11,8 +11,6 @@
  * object of the library (general properties, DeviceFilter) is the NULL handle. A reset or an
  * update with the reboot flag drops the device's connections; it stays attached.
  */
-#include <ctype.h>
-#include <dirent.h>
 #include <pthread.h>
 #include <regex.h>
 #include <stdarg.h>
@@ -107,6 +105,9 @@ static int is_connected(object *dev) { return dev->connected && is_attached(dev-
 static int number_of_bcrs(object *dev) { return starts(dev->path, "PENTA\\") || starts(dev->path, "BGR\\"); }
 static int number_of_displays(object *dev) { return starts(dev->path, "BGR\\"); }
 static int has_license_store(object *dev) { return starts(dev->path, "PENTA\\"); }
+
+/* The kept serial_number, else the last part of the device path (malloc'd). */
+static char *serial_number(object *dev) { return stub_read_text(dev->path, "serial_number", strrchr(dev->path, '\\') + 1); }
 
 static void set_blob(blob *b, const void *data, int size)
 {
@@ -527,112 +528,6 @@ int TORMEREXUseDisplay(object *display)
 
 /* ---- licenses ---- */
 
-static const char *skip_space(const char *p)
-{
-    while (*p && isspace((unsigned char)*p))
-        p++;
-    return p;
-}
-
-/* End of the JSON value at p: after a string, object or array; at the ',' '}' ']' after others. */
-static const char *json_end(const char *p)
-{
-    int depth = 0;
-    for (; *p; p++) {
-        if (*p == '"') {
-            for (p++; *p && *p != '"'; p++)
-                if (*p == '\\' && p[1])
-                    p++;
-            if (!*p)
-                return NULL;
-            if (!depth)
-                return p + 1;
-        } else if (*p == '{' || *p == '[') {
-            depth++;
-        } else if (*p == '}' || *p == ']') {
-            if (!depth)
-                return p;
-            if (!--depth)
-                return p + 1;
-        } else if (*p == ',' && !depth) {
-            return p;
-        }
-    }
-    return depth ? NULL : p;
-}
-
-/* The value of member key of the JSON object at object (its end goes to *end), or NULL. */
-static const char *json_member(const char *object, const char *key, const char **end)
-{
-    const char *p = skip_space(object);
-    if (*p != '{')
-        return NULL;
-    for (p = skip_space(p + 1); *p == '"'; ) {
-        const char *name = p + 1, *name_end = json_end(p), *value;
-        if (!name_end || *(p = skip_space(name_end)) != ':')
-            return NULL;
-        value = skip_space(p + 1);
-        if (!(*end = json_end(value)))
-            return NULL;
-        if ((size_t)(name_end - 1 - name) == strlen(key) && strncmp(name, key, strlen(key)) == 0)
-            return value;
-        p = skip_space(*end);
-        if (*p == ',')
-            p = skip_space(p + 1);
-    }
-    return NULL;
-}
-
-/* The guid as its item name: lower case, without braces; 0 when it is no guid. */
-static int guid_item(const char *guid, size_t length, char *item, size_t size)
-{
-    char text[40];
-    int i, n = 0;
-    for (i = 0; i < (int)length; i++) {
-        char c = tolower((unsigned char)guid[i]);
-        if (c == '{' || c == '}')
-            continue;
-        if (n == 36 || !(isxdigit((unsigned char)c) || c == '-'))
-            return 0;
-        text[n++] = c;
-    }
-    text[n] = 0;
-    if (n != 36)
-        return 0;
-    snprintf(item, size, "license_%s", text);
-    return 1;
-}
-
-static int compare_names(const void *a, const void *b) { return strcmp(*(char *const *)a, *(char *const *)b); }
-
-/* The guids of the kept licenses, sorted; returns their number. */
-static int license_guids(object *dev, char ***guids)
-{
-    char path[1024];
-    DIR *dir;
-    struct dirent *e;
-    int n = 0;
-    *guids = NULL;
-    stub_path(dev->path, "", path, sizeof path);
-    if (!(dir = opendir(path)))
-        return 0;
-    while ((e = readdir(dir)))
-        if (starts(e->d_name, "license_")) {
-            *guids = realloc(*guids, (n + 1) * sizeof(char *));
-            (*guids)[n++] = strdup(e->d_name + strlen("license_"));
-        }
-    closedir(dir);
-    qsort(*guids, n, sizeof(char *), compare_names);
-    return n;
-}
-
-static void free_guids(char **guids, int n)
-{
-    while (n--)
-        free(guids[n]);
-    free(guids);
-}
-
 int TORMEREXGetGuidOfLicense(object *store, int index, char *guid, int *length)
 {
     char **guids;
@@ -641,7 +536,7 @@ int TORMEREXGetGuidOfLicense(object *store, int index, char *guid, int *length)
         return result(INVALID_HANDLE);
     if (!is_connected(store->device))
         return result(NOT_CONNECTED);
-    n = license_guids(store->device, &guids);
+    n = stub_license_guids(store->device->path, &guids);
     if (index < 0 || index >= n)
         code = NO_DATA_FOUND;
     else if ((int)strlen(guids[index]) + 1 > *length)
@@ -650,23 +545,30 @@ int TORMEREXGetGuidOfLicense(object *store, int index, char *guid, int *length)
         strcpy(guid, guids[index]);
         *length = strlen(guid) + 1;
     }
-    free_guids(guids, n);
+    stub_free_guids(guids, n);
     return result(code);
 }
 
-/* Keeps the license JSON of the envelope {"License": {...}} under its "Guid". */
+/* Keeps the license JSON of the envelope {"License": {...}} under its "Guid" when its
+ * "DeviceSerialNumbers" lists the device's serial number. */
 int TORMEREXStoreSignedLicense(object *store, object *data)
 {
     const char *license, *license_end, *guid, *guid_end;
-    char item[64];
+    char item[64], *serial;
+    int listed;
     if (!is(store, LICENSE_STORE) || !is(data, LICENSE_DATA))
         return result(INVALID_HANDLE);
     if (!is_connected(store->device))
         return result(NOT_CONNECTED);
     if (!data->signed_license
-        || !(license = json_member(data->signed_license, "License", &license_end)) || *license != '{'
-        || !(guid = json_member(license, "Guid", &guid_end)) || *guid != '"'
-        || !guid_item(guid + 1, guid_end - guid - 2, item, sizeof item))
+        || !(license = stub_json_member(data->signed_license, "License", &license_end)) || *license != '{'
+        || !(guid = stub_json_member(license, "Guid", &guid_end)) || *guid != '"'
+        || !stub_guid_item(guid + 1, guid_end - guid - 2, item, sizeof item))
+        return result(INVALID_ARGUMENTS);
+    serial = serial_number(store->device);
+    listed = stub_license_lists(license, serial, strlen(serial));
+    free(serial);
+    if (!listed)
         return result(INVALID_ARGUMENTS);
     stub_write(store->device->path, item, license, license_end - license);
     debug("%s: %s stored", store->device->path, item);
@@ -681,7 +583,7 @@ int TORMEREXRetrieveBulkLicense(object *store, const char *guid, object *data)
         return result(INVALID_HANDLE);
     if (!is_connected(store->device))
         return result(NOT_CONNECTED);
-    if (!guid || !guid_item(guid, strlen(guid), item, sizeof item))
+    if (!guid || !stub_guid_item(guid, strlen(guid), item, sizeof item))
         return result(INVALID_ARGUMENTS);
     if (!(license = (char *)stub_read(store->device->path, item, NULL)))
         return result(NO_DATA_FOUND);
@@ -697,7 +599,7 @@ int TORMEREXDeleteLicense(object *store, const char *guid)
         return result(INVALID_HANDLE);
     if (!is_connected(store->device))
         return result(NOT_CONNECTED);
-    if (!guid || !guid_item(guid, strlen(guid), item, sizeof item))
+    if (!guid || !stub_guid_item(guid, strlen(guid), item, sizeof item))
         return result(INVALID_ARGUMENTS);
     stub_path(store->device->path, item, path, sizeof path);
     if (remove(path) != 0)
@@ -734,7 +636,7 @@ static char *get_string(object *h, int id, int *code)
         case DEVICE << 16 | 0x202: return stub_read_text(dev->path, "firmware_compile_date", "Mar 12 2024");
         case DEVICE << 16 | 0x203: return stub_read_text(dev->path, "firmware_compile_time", "09:41:27");
         case DEVICE << 16 | 0x20D: return stub_read_text(dev->path, "production_id", "PRD-1000");
-        case DEVICE << 16 | 0x20E: return stub_read_text(dev->path, "serial_number", strrchr(dev->path, '\\') + 1);
+        case DEVICE << 16 | 0x20E: return serial_number(dev);
         case BCR << 16 | 0x705:
             return stub_read_text(dev->path, "bcr_engine_name", starts(dev->path, "PENTA\\") ? "HONEYWELL N6700" : "CALREFEN CR2D");
         case BCR << 16 | 0x707: return stub_read_text(dev->path, "bcr_firmware_version", "1.4");
@@ -804,8 +706,8 @@ int TORMEREXGetPropertyInt(object *h, int id, int *value)
     case BCR << 16 | 0x704: *value = 1; return OK; /* TORMEREXBcrEngineType.Hardware */
     case LICENSE_STORE << 16 | 0xC02: {
         char **guids;
-        *value = license_guids(dev, &guids);
-        free_guids(guids, *value);
+        *value = stub_license_guids(dev->path, &guids);
+        stub_free_guids(guids, *value);
         return OK;
     }
     }

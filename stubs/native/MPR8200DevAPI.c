@@ -62,21 +62,7 @@ int CSharp_MPR8200ERR_FWUPDATE_FAILED_get(void) { return ERR_FWUPDATE_FAILED; }
  * higher debug). */
 typedef void (*DebugFunc)(int timestamp, const char *domain, int level, const char *function, const char *text);
 
-typedef struct { DebugFunc callback; } DebugHandler;
-
-static DebugHandler *debug_handler;
-static int debug_level;
-
-void *CSharp_new_DebugHandler(void) { return calloc(1, sizeof(DebugHandler)); }
-
-void CSharp_delete_DebugHandler(void *self)
-{
-    if (debug_handler == self)
-        debug_handler = NULL;
-    free(self);
-}
-
-void CSharp_DebugHandler_director_connect(void *self, DebugFunc cb0) { ((DebugHandler *)self)->callback = cb0; }
+STUB_DEBUG_HANDLER(DebugFunc)
 
 void CSharp_DebugHandler_OnEvent(void *self, int timestamp, const char *domain, int level, const char *function, const char *text)
 {
@@ -87,12 +73,6 @@ void CSharp_DebugHandler_OnEvent(void *self, int timestamp, const char *domain, 
 
 void CSharp_DebugHandler_OnEventSwigExplicitDebugHandler(void *self, int timestamp, const char *domain, int level, const char *function, const char *text)
 {
-}
-
-void CSharp_SetupDebugHandler(void *handler, int level)
-{
-    debug_handler = handler;
-    debug_level = level;
 }
 
 static void debug(int level, const char *function, const char *text)

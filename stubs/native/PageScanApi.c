@@ -9,8 +9,6 @@
  * Read when present: firmware_compile_date, firmware_compile_time, vid, pid, system_flags.
  * Its own log messages go to the handler registered with SetupDebugHandler.
  */
-#include <ctype.h>
-#include <dirent.h>
 #include <pthread.h>
 #include <stdarg.h>
 #include <time.h>
@@ -56,33 +54,13 @@ unsigned int CSharp_supportGraphicalDisplay_get(void) { return supportGraphicalD
 
 typedef void (*DebugFunc)(int timestamp, const char *thread, const char *domain, int level, const char *function, const char *message);
 
-typedef struct { DebugFunc callback; } DebugHandler;
-
-static DebugHandler *debug_handler;
-static int debug_max_level;
-
-void *CSharp_new_DebugHandler(void) { return calloc(1, sizeof(DebugHandler)); }
-
-void CSharp_delete_DebugHandler(void *self)
-{
-    if (self == debug_handler)
-        debug_handler = NULL;
-    free(self);
-}
-
-void CSharp_DebugHandler_director_connect(void *self, DebugFunc cb0) { ((DebugHandler *)self)->callback = cb0; }
-
-void CSharp_SetupDebugHandler(void *handler, int maxLevel)
-{
-    debug_handler = handler;
-    debug_max_level = maxLevel;
-}
+STUB_DEBUG_HANDLER(DebugFunc)
 
 static void psa_log(int level, const char *function, const char *format, ...)
 {
     char message[512], thread[32];
     va_list args;
-    if (!debug_handler || !debug_handler->callback || level > debug_max_level)
+    if (!debug_handler || !debug_handler->callback || level > debug_level)
         return;
     va_start(args, format);
     vsnprintf(message, sizeof message, format, args);
@@ -570,91 +548,6 @@ int ExUtilsSetRfidOperationMode(int mode, int resetTime)
 
 /* ---- licenses: kept as license_<guid>, the inner license JSON of the stored text ---- */
 
-static const char *skip_space(const char *p)
-{
-    while (*p && isspace((unsigned char)*p))
-        p++;
-    return p;
-}
-
-/* The end of the JSON string or value starting at p (after it), or NULL when malformed. */
-static const char *skip_value(const char *p)
-{
-    int depth = 0;
-    do {
-        p = skip_space(p);
-        if (*p == '"') {
-            for (p++; *p && *p != '"'; p++)
-                if (*p == '\\' && p[1])
-                    p++;
-            if (!*p)
-                return NULL;
-            p++;
-        } else if (*p == '{' || *p == '[') {
-            depth++;
-            p++;
-        } else if (*p == '}' || *p == ']') {
-            depth--;
-            p++;
-        } else if (*p == ',' || *p == ':') {
-            if (depth == 0)
-                return p;
-            p++;
-        } else if (*p) {
-            while (*p && !strchr(",:{}[]\" \t\r\n", *p))
-                p++;
-        } else {
-            return depth == 0 ? p : NULL;
-        }
-    } while (depth > 0);
-    return p;
-}
-
-/* Finds key in the JSON object at p; its value's start and end go to *start and *end. */
-static int find_key(const char *p, const char *key, const char **start, const char **end)
-{
-    size_t n = strlen(key);
-    p = skip_space(p);
-    if (*p++ != '{')
-        return 0;
-    for (;;) {
-        p = skip_space(p);
-        if (*p != '"')
-            return 0;
-        const char *name = p + 1, *after = skip_value(p);
-        if (!after)
-            return 0;
-        p = skip_space(after);
-        if (*p++ != ':')
-            return 0;
-        p = skip_space(p);
-        const char *value_end = skip_value(p);
-        if (!value_end)
-            return 0;
-        if ((size_t)(after - 1 - name) == n && strncmp(name, key, n) == 0) {
-            *start = p;
-            *end = value_end;
-            while (*end > *start && isspace((unsigned char)(*end)[-1]))
-                (*end)--;
-            return 1;
-        }
-        p = skip_space(value_end);
-        if (*p++ != ',')
-            return 0;
-    }
-}
-
-/* "license_" and the GUID in lower case without braces. */
-static void license_item(const char *guid, size_t n, char *item, size_t size)
-{
-    size_t i, j = strlen("license_");
-    snprintf(item, size, "license_");
-    for (i = 0; i < n && j + 1 < size; i++)
-        if (guid[i] != '{' && guid[i] != '}')
-            item[j++] = (char)tolower((unsigned char)guid[i]);
-    item[j] = 0;
-}
-
 static int license_kept(const char *item)
 {
     char path[1024];
@@ -662,54 +555,33 @@ static int license_kept(const char *item)
     return access(path, F_OK) == 0;
 }
 
-static int compare_text(const void *a, const void *b)
-{
-    return strcmp(*(char *const *)a, *(char *const *)b);
-}
-
-/* The kept license GUIDs, sorted; their count goes to *count. */
-static char **license_guids(int *count)
-{
-    char path[1024], **guids = NULL;
-    struct dirent *entry;
-    DIR *dir;
-    *count = 0;
-    stub_path(device, "", path, sizeof path);
-    if (!(dir = opendir(path)))
-        return NULL;
-    while ((entry = readdir(dir)))
-        if (strncmp(entry->d_name, "license_", 8) == 0) {
-            guids = realloc(guids, (*count + 1) * sizeof *guids);
-            guids[(*count)++] = strdup(entry->d_name + 8);
-        }
-    closedir(dir);
-    if (guids)
-        qsort(guids, *count, sizeof *guids, compare_text);
-    return guids;
-}
-
-static void free_guids(char **guids, int count)
-{
-    while (count > 0)
-        free(guids[--count]);
-    free(guids);
-}
-
 int LicenseStore(const char *LicenseText)
 {
-    const char *start = LicenseText, *end, *guid, *guid_end;
+    const char *start, *end, *guid, *guid_end;
     char item[128];
+    unsigned char *serial;
+    size_t length;
+    int listed;
     if (!is_connected())
         return psaDevice_NotConnected;
     if (!LicenseText)
         return psaFail;
-    if (!find_key(LicenseText, "License", &start, &end))
+    if (!(start = stub_json_member(LicenseText, "License", &end))) {
+        start = LicenseText;
         end = start + strlen(start);
-    if (!find_key(start, "Guid", &guid, &guid_end) || *guid != '"' || guid_end - guid < 3) {
+    }
+    if (!(guid = stub_json_member(start, "Guid", &guid_end)) || *guid != '"'
+        || !stub_guid_item(guid + 1, (size_t)(guid_end - guid - 2), item, sizeof item)) {
         psa_log(logError, "LicenseStore", "License has no Guid");
         return psaFail;
     }
-    license_item(guid + 1, (size_t)(guid_end - guid - 2), item, sizeof item);
+    serial = eeprom_value(0, &length);
+    listed = stub_license_lists(start, (const char *)serial, length);
+    free(serial);
+    if (!listed) {
+        psa_log(logError, "LicenseStore", "License does not list the serial number of page scanner %s", device);
+        return psaFail;
+    }
     stub_write(device, item, start, (size_t)(end - start));
     psa_log(logInfo, "LicenseStore", "License %s stored", item + 8);
     return psaSuccess;
@@ -721,8 +593,8 @@ int LicenseGetCount(int *Count)
     *Count = 0;
     if (!is_connected())
         return psaDevice_NotConnected;
-    guids = license_guids(Count);
-    free_guids(guids, *Count);
+    *Count = stub_license_guids(device, &guids);
+    stub_free_guids(guids, *Count);
     return psaSuccess;
 }
 
@@ -733,13 +605,13 @@ int LicenseGetGuidSize(int Index, int *Size)
     *Size = 0;
     if (!is_connected())
         return psaDevice_NotConnected;
-    guids = license_guids(&count);
+    count = stub_license_guids(device, &guids);
     if (Index < 0 || Index >= count) {
-        free_guids(guids, count);
+        stub_free_guids(guids, count);
         return psaFail;
     }
     *Size = (int)strlen(guids[Index]) + 1;
-    free_guids(guids, count);
+    stub_free_guids(guids, count);
     return psaSuccess;
 }
 
@@ -749,14 +621,14 @@ int LicenseGetGuid(int Index, char *SerialNumber, int Size)
     char **guids;
     if (!is_connected())
         return psaDevice_NotConnected;
-    guids = license_guids(&count);
+    count = stub_license_guids(device, &guids);
     if (Index < 0 || Index >= count)
         result = psaFail;
     else if (!SerialNumber || Size < (int)strlen(guids[Index]) + 1)
         result = psaIntf_InvalidBufferSize;
     else
         strcpy(SerialNumber, guids[Index]);
-    free_guids(guids, count);
+    stub_free_guids(guids, count);
     return result;
 }
 
@@ -766,9 +638,8 @@ int LicenseExists(const char *SerialNumber, unsigned int *Exists)
     *Exists = 0;
     if (!is_connected())
         return psaDevice_NotConnected;
-    if (!SerialNumber)
+    if (!SerialNumber || !stub_guid_item(SerialNumber, strlen(SerialNumber), item, sizeof item))
         return psaFail;
-    license_item(SerialNumber, strlen(SerialNumber), item, sizeof item);
     *Exists = license_kept(item);
     return psaSuccess;
 }
@@ -778,9 +649,8 @@ int LicenseRemove(const char *SerialNumber)
     char item[128];
     if (!is_connected())
         return psaDevice_NotConnected;
-    if (!SerialNumber)
+    if (!SerialNumber || !stub_guid_item(SerialNumber, strlen(SerialNumber), item, sizeof item))
         return psaFail;
-    license_item(SerialNumber, strlen(SerialNumber), item, sizeof item);
     if (!license_kept(item))
         return psaFail;
     stub_remove(device, item);
@@ -796,9 +666,8 @@ int LicenseRetrieveSize(const char *SerialNumber, int *Size)
     *Size = 0;
     if (!is_connected())
         return psaDevice_NotConnected;
-    if (!SerialNumber)
+    if (!SerialNumber || !stub_guid_item(SerialNumber, strlen(SerialNumber), item, sizeof item))
         return psaFail;
-    license_item(SerialNumber, strlen(SerialNumber), item, sizeof item);
     if (!(license = stub_read(device, item, &length)))
         return psaFail;
     *Size = (int)length + 1;
@@ -813,9 +682,8 @@ int LicenseRetrieve(const char *SerialNumber, char *Buffer, int Size)
     unsigned char *license;
     if (!is_connected())
         return psaDevice_NotConnected;
-    if (!SerialNumber)
+    if (!SerialNumber || !stub_guid_item(SerialNumber, strlen(SerialNumber), item, sizeof item))
         return psaFail;
-    license_item(SerialNumber, strlen(SerialNumber), item, sizeof item);
     if (!(license = stub_read(device, item, &length)))
         return psaFail;
     if (!Buffer || Size < (int)length + 1) {
