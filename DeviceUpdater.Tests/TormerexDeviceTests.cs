@@ -201,6 +201,16 @@ namespace DeviceUpdater.Tests
         }
 
         [Fact]
+        public void ALicenseForAnotherSerialNumberIsRefused()
+        {
+            TestHost.Attach(Penta);
+            TestHost.Connect();
+
+            Assert.False(SetLicense(License.Replace("SN0001", "SN0002")).Successful);
+            Assert.False(File.Exists(TestHost.Kept(Penta, "license_6f9619ff-8b86-d011-b42d-00c04fc964ff")));
+        }
+
+        [Fact]
         public void SwitchScrModeSetsTheRfidOperatingMode()
         {
             TestHost.Attach(Penta);
