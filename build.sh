@@ -20,6 +20,9 @@ if [ "${1:-}" = test ]; then
   python3 - <<'PY'
 import xml.etree.ElementTree as ET
 a = ET.parse("TestResults.xml").getroot().find("assembly")
+for t in a.iter("test"):
+    if t.get("result") == "Fail":
+        print("Failed:", t.get("name"), "-", t.findtext("failure/message", "").strip())
 print(f"{a.get('passed')} passed, {int(a.get('failed')) + int(a.get('errors') or 0)} failed")
 PY
   exit $status

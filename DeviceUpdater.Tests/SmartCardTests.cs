@@ -102,10 +102,16 @@ namespace DeviceUpdater.Tests
             controller.RfidConfigUpdateProgressChanged += onProgress;
             try
             {
-                // The same file twice: the first update leaves it closed.
+                // The same file twice: the first update leaves it closed. The second goes to a new
+                // connection, since the device's worker may still be ending the first run.
                 string file = TestHost.WriteFile("rfid.xml", RfidConfig);
                 for (int i = 0; i < 2; i++)
                 {
+                    if (i > 0)
+                    {
+                        controller.Disconnect();
+                        TestHost.Connect();
+                    }
                     UpdateFinishedEventArgs finish = TestHost.RunToFinish(h => controller.RfidConfigUpdateFinished += h,
                                                                           () => Assert.True(controller.SetRfidConfig(file)));
                     Assert.True(finish.Successful);
