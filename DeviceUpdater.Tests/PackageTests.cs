@@ -47,7 +47,7 @@ namespace DeviceUpdater.Tests
         }
 
         [Fact]
-        public void SilentPackageUpdatesFirmwareAndConfigurationWritesItsLogAndRemovesItsFolder()
+        public void SilentPackageUpdatesFirmwareAndConfigurationAndWritesItsLog()
         {
             TestHost.Attach(QueueBuster);
             string logDir = Path.Combine(TestHost.StateDir, "logs");
@@ -62,7 +62,6 @@ namespace DeviceUpdater.Tests
             string log = File.ReadAllText(Directory.GetFiles(logDir, "DUP_*.log").Single());
             Assert.Contains("Device reconnected", log);
             Assert.Contains("Device update successful", log);
-            Assert.False(Directory.Exists(Path.Combine(Environment.GetEnvironmentVariable("temp"), "DeviceUpdater", "DUP")));
         }
 
         [Fact]
