@@ -29,6 +29,14 @@ namespace DeviceUpdater.Tests
         }
 
         [Fact]
+        public void DumpToABareFileNameWritesItIntoTheWorkingFolder()
+        {
+            TestHost.Attach();
+            Assert.Equal(DumpReturnCodes.DumpSuccess, (DumpReturnCodes)TestHost.RunProgram("/dump", "dump.csv"));
+            Assert.Single(File.ReadAllLines(Path.Combine(TestHost.StateDir, "dump.csv")));
+        }
+
+        [Fact]
         public void DeviceTypeIsNamedByVidAndPid()
         {
             var validator = new UpdateValidator();

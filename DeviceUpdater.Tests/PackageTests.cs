@@ -81,6 +81,14 @@ namespace DeviceUpdater.Tests
         }
 
         [Fact]
+        public void APackageWithAnInvalidSetupRegexEndsWithAnError()
+        {
+            TestHost.Attach(QueueBuster);
+            Assert.Equal(DupReturnCodes.DUP_ERROR, Run(Package(Config("", "<SetupRegex>^0x1ACA_(</SetupRegex><Firmware>fw.ldr</Firmware>"), "Firmware/fw.ldr", Firmware)));
+            Assert.False(File.Exists(TestHost.Kept(QueueBuster, "firmware.bin")));
+        }
+
+        [Fact]
         public void PackageForADeviceThatIsNotAttachedEndsWithNoDevice()
         {
             TestHost.Attach();

@@ -95,6 +95,10 @@ namespace DeviceUpdater.Tests
             Assert.Equal("3.17", firmware.Version);
             var image = Assert.IsType<DeviceUpdateStepDisplayImage>(setup.Items[1]);
             Assert.Equal(new[] { 1, 2, 5 }, new[] { image.Order, image.Page, image.Pos });
+
+            string unreadable = Path.GetTempFileName();
+            File.WriteAllText(unreadable, "<DeviceUpdatePackage><DupSettings><NoDeviceFoundMessageBoxIcon>Bogus</NoDeviceFoundMessageBoxIcon></DupSettings></DeviceUpdatePackage>");
+            Assert.Throws<InvalidOperationException>(() => new DeviceUpdatePackageHandler(new FileInfo(unreadable)));
         }
 
         [Fact]

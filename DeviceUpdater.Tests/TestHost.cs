@@ -124,7 +124,8 @@ namespace DeviceUpdater.Tests
             var start = new ProcessStartInfo("mono", string.Join(" ", new[] { exe }.Concat(args).Select(a => "\"" + a + "\"")))
             {
                 UseShellExecute = false,
-                RedirectStandardOutput = true
+                RedirectStandardOutput = true,
+                WorkingDirectory = StateDir
             };
             using (Process program = Process.Start(start))
             {

@@ -895,8 +895,8 @@ namespace Calrefen.TORMEREX
         
         using (Stream arg = Assembly.GetExecutingAssembly().GetManifestResourceStream(resource))
         using (Stream bf = new BufferedStream(arg, 120000))
+        using (SHA256CryptoServiceProvider sha = new SHA256CryptoServiceProvider())
         {
-           SHA256CryptoServiceProvider sha = new SHA256CryptoServiceProvider();
            byte[] hashBytes = sha.ComputeHash(bf);
            sha256sum = BitConverter.ToString(hashBytes).Replace("-","");
         }
@@ -917,23 +917,27 @@ namespace Calrefen.TORMEREX
               }
            } catch (Exception) {
               //hopefully another process or user has already completed writing the dll...
-              //if not we will throw another exception
-              using (FileStream bf = File.OpenRead(outfilename))
-              using (Stream bs = new BufferedStream(bf, 1200000))
-              {
-                 SHA256CryptoServiceProvider sha = new SHA256CryptoServiceProvider();
-                 byte[] hashBytes = sha.ComputeHash(bs);
-                 string outfilesum = BitConverter.ToString(hashBytes).Replace("-", string.Empty);
-                 if(!outfilesum.Equals(sha256sum)){
-                    throw new IOException("Failed loading library "+outfilename +". Consistency check failed.");
-                 }
-              }
+              //if not the consistency check below will throw another exception
            }
         }
 
-        if (preloadDll)
+        // Whoever wrote the file, it is checked before it is loaded, and it stays open for reading
+        // only until then, so it cannot be replaced between the check and the load.
+        using (FileStream bf = new FileStream(outfilename, FileMode.Open, FileAccess.Read, FileShare.Read))
+        using (SHA256CryptoServiceProvider sha = new SHA256CryptoServiceProvider())
         {
-          IntPtr loadedDLL = LoadLibrary(outfilename);
+           byte[] hashBytes = sha.ComputeHash(bf);
+           string outfilesum = BitConverter.ToString(hashBytes).Replace("-", string.Empty);
+           if(!outfilesum.Equals(sha256sum)){
+              throw new IOException("Failed loading library "+outfilename +". Consistency check failed.");
+           }
+
+           if (preloadDll)
+           {
+             IntPtr loadedDLL = LoadLibrary(outfilename);
+             if (loadedDLL == IntPtr.Zero)
+                throw new IOException("Failed loading library "+outfilename +".");
+           }
         }
 
      }

@@ -108,10 +108,7 @@ namespace Calrefen.TORMEREX
             internal static readonly Property BootloaderVersion = new Property("BootloaderVersion", MinValue + 0x1F);
             internal static readonly Property BootloaderCompileDate = new Property("BootloaderCompileDate", MinValue + 0x20);
             internal static readonly Property BootloaderCompileTime = new Property("BootloaderCompileTime", MinValue + 0x21);
-            /// <summary>
-            /// The code is 0x222, and the name passed is the string shown here, not the field name.
-            /// </summary>
-            internal static readonly Property ProxBrightness = new Property("ProxProximity", MinValue + 0x22);
+            internal static readonly Property ProxBrightness = new Property("ProxBrightness", MinValue + 0x22);
             internal static readonly Property ProxProximity = new Property("ProxProximity", MinValue + 0x23);
             internal static readonly Property ProxInterval = new Property("ProxInterval", MinValue + 0x24);
             internal static readonly Property PowerSupply = new Property("PowerSupply", MinValue + 0x25);

@@ -167,7 +167,7 @@ namespace Calrefen.TORMEREX
             {
                 _deviceStatusChangedEvent -= value;
                 if (_deviceStatusChangedEvent == null)
-                    EventFilter ^= Event.DeviceArrival | Event.DeviceRemoval;
+                    EventFilter &= ~(Event.DeviceArrival | Event.DeviceRemoval);
             }
         }
         private event DeviceAttachStatusHandler _deviceStatusChangedEvent;
@@ -187,7 +187,7 @@ namespace Calrefen.TORMEREX
             {
                 _docStatusChangedEvent -= value;
                 if (_docStatusChangedEvent == null)
-                    EventFilter ^= Event.DeviceDocumentStatusChanged;
+                    EventFilter &= ~Event.DeviceDocumentStatusChanged;
             }
         }
         private event DocumentStatusHandler _docStatusChangedEvent;
@@ -207,7 +207,7 @@ namespace Calrefen.TORMEREX
             {
                 _powerModeChangedEvent -= value;
                 if (_powerModeChangedEvent == null)
-                    EventFilter ^= Event.DevicePowerModeChanged;
+                    EventFilter &= ~Event.DevicePowerModeChanged;
             }
         }
         private event PowerModeChangedHandler _powerModeChangedEvent;
@@ -235,10 +235,10 @@ namespace Calrefen.TORMEREX
                 _msrEvent -= value;
                 if (_msrEvent == null)
                 {
-                    // The filter bit is cleared before the component is disposed. pollEvents also
-                    // checks for a null component, so a read that is already in flight is skipped
-                    // rather than run on a disposed object.
-                    EventFilter ^= Event.DeviceMsr;
+                    // The filter bit is cleared before the component is disposed. pollEvents reads
+                    // the component once per pass, so a drain already in flight ends at its next
+                    // read, which the disposed component fails.
+                    EventFilter &= ~Event.DeviceMsr;
                     if (_msrComponent != null)
                     {
                         _msrComponent.Dispose();
@@ -269,7 +269,7 @@ namespace Calrefen.TORMEREX
                 _ocrEvent -= value;
                 if (_ocrEvent == null)
                 {
-                    EventFilter ^= Event.DeviceOcr;
+                    EventFilter &= ~Event.DeviceOcr;
                     if (_ocrComponent != null)
                     {
                         _ocrComponent.Dispose();
@@ -305,7 +305,7 @@ namespace Calrefen.TORMEREX
                 _barcodeEvent -= value;
                 if (_barcodeEvent == null)
                 {
-                    EventFilter ^= Event.DeviceBarcode;
+                    EventFilter &= ~Event.DeviceBarcode;
                     if (_barcodeComponent != null)
                     {
                         _barcodeComponent.Dispose();
@@ -331,7 +331,7 @@ namespace Calrefen.TORMEREX
             {
                 _imageAvailableEvent -= value;
                 if (_imageAvailableEvent == null)
-                    EventFilter ^= Event.DeviceImageAvailable;
+                    EventFilter &= ~Event.DeviceImageAvailable;
             }
         }
         private event ImageAvailableHandler _imageAvailableEvent;
@@ -351,7 +351,7 @@ namespace Calrefen.TORMEREX
             {
                 _imageRequestDoneEvent -= value;
                 if (_imageRequestDoneEvent == null)
-                    EventFilter ^= Event.DeviceImageRequestDone;
+                    EventFilter &= ~Event.DeviceImageRequestDone;
             }
         }
         private event ImageRequestDoneHandler _imageRequestDoneEvent;
@@ -372,7 +372,7 @@ namespace Calrefen.TORMEREX
             {
                 _proximityEvent -= value;
                 if (_proximityEvent == null)
-                    EventFilter ^= Event.DeviceProximity;
+                    EventFilter &= ~Event.DeviceProximity;
             }
         }
         private event ProximityHandler _proximityEvent;
@@ -392,7 +392,7 @@ namespace Calrefen.TORMEREX
             {
                 _serialStreamReceiveEvent -= value;
                 if (_serialStreamReceiveEvent == null)
-                    EventFilter ^= Event.DeviceSerialStreamReceiveData;
+                    EventFilter &= ~Event.DeviceSerialStreamReceiveData;
             }
         }
         private event SerialStreamReceiveHandler _serialStreamReceiveEvent;
@@ -404,11 +404,21 @@ namespace Calrefen.TORMEREX
         /// </summary>
         public void Connect()
         {
-            // The imager component is created only after a successful connect. Calling Connect
-            // twice replaces the previous imager component without disposing it.
+            // The imager component is created only after a successful connect, and kept when
+            // Connect is called again. The reader components that Disconnect dropped are created
+            // again for the handlers still subscribed.
             Helper.ThrowIfFail(DDevApiNative.TORMEREXConnect(Handle));
-            if (NumberOfImagers > 0)
+            if (_imagerComponent == null && NumberOfImagers > 0)
                 _imagerComponent = new TORMEREXImager(this, 0);
+            if (_barcodeEvent != null && _barcodeComponent == null && NumberOfBcrs > 0)
+            {
+                _barcodeComponent = new TORMEREXBcr(this, 0);
+                _barcodeComponent.QueueSize = 10;
+            }
+            if (_msrEvent != null && _msrComponent == null && NumberOfMsrs > 0)
+                _msrComponent = new Msr(this, 0);
+            if (_ocrEvent != null && _ocrComponent == null && NumberOfOcrs > 0)
+                _ocrComponent = new Ocr(this, 0);
         }
 
         /// <summary>
@@ -418,8 +428,8 @@ namespace Calrefen.TORMEREX
         {
             Helper.ThrowIfFail(DDevApiNative.TORMEREXDisconnect(Handle));
             // All component wrappers are dropped after disconnect, including the barcode, MSR and
-            // OCR ones tied to event subscriptions. Those events stay subscribed but deliver
-            // nothing until the handlers are subscribed again.
+            // OCR ones tied to event subscriptions. Those events stay subscribed, and Connect
+            // creates their components again.
             DisposeComponents();
         }
 
@@ -490,12 +500,13 @@ namespace Calrefen.TORMEREX
         public string[] EnumFiles()
         {
             List<string> fileList = new List<string>();
-            // The list is kept alive through a normal GCHandle that is passed as context. If the
-            // native call throws, Free is skipped and the handle is not released.
+            // The list is kept alive through a normal GCHandle that is passed as context. The
+            // handle is freed before the error check, so it is released on failure too.
             GCHandle fileListHandle = GCHandle.Alloc(fileList);
-            Helper.ThrowIfFail(DDevApiNative.TORMEREXEnumFiles(Handle, new DDevApiNative.TORMEREXEnumFilesFunc(enumFilesCallback), (IntPtr)fileListHandle));
-            string[] fileListArr = fileList.ToArray();
+            int returnValue = DDevApiNative.TORMEREXEnumFiles(Handle, new DDevApiNative.TORMEREXEnumFilesFunc(enumFilesCallback), (IntPtr)fileListHandle);
             fileListHandle.Free();
+            Helper.ThrowIfFail(returnValue);
+            string[] fileListArr = fileList.ToArray();
             return fileListArr;
         }
 
@@ -560,9 +571,11 @@ namespace Calrefen.TORMEREX
                     // Read Chunk
                     long chunkSize = Math.Min(bytesRemaining, bufferSize);
                     byte[] buffer = new byte[chunkSize];
-                    // The number of bytes Read returns is not checked. The whole buffer is written
-                    // and counted as a full chunk either way.
-                    inStream.Read(buffer, 0, (int)chunkSize);
+                    // Read may return fewer bytes than asked for, so it is called until the chunk
+                    // is full; a stream that ends early throws.
+                    for (int read = 0, count; read < chunkSize; read += count)
+                        if ((count = inStream.Read(buffer, read, (int)chunkSize - read)) == 0)
+                            throw new EndOfStreamException();
                     update.Write(buffer);
                     bytesRemaining -= chunkSize;
                     // The percentage is computed in double to avoid integer overflow and
@@ -1647,7 +1660,10 @@ namespace Calrefen.TORMEREX
                         // The reader component is created only when the first handler subscribes
                         // and the device reports at least one reader. If there is no reader, the
                         // flag is ignored here.
-                        if ((_barcodeEvent != null) && (_barcodeComponent != null))
+                        // The component is read once: the last handler may leave on another thread
+                        // and drop it while the queue is drained.
+                        TORMEREXBcr barcodeComponent = _barcodeComponent;
+                        if ((_barcodeEvent != null) && (barcodeComponent != null))
                         {
                             using (BarcodeData barcodeData = new BarcodeData())
                             {
@@ -1655,7 +1671,7 @@ namespace Calrefen.TORMEREX
                                 // barcode event flag can deliver several barcode events. The same
                                 // BarcodeData instance is reused for each read, so handlers get
                                 // only the values copied into the event args.
-                                while (_barcodeComponent.ReadBcr(barcodeData))
+                                while (barcodeComponent.ReadBcr(barcodeData))
                                 {
                                     // Checked again inside the loop because a subscriber may
                                     // detach while the queue is being drained.
@@ -1668,11 +1684,12 @@ namespace Calrefen.TORMEREX
 
                     if ((value & Event.DeviceMsr) == Event.DeviceMsr)
                     {
-                        if ((_msrEvent != null) && (_msrComponent != null))
+                        Msr msrComponent = _msrComponent;
+                        if ((_msrEvent != null) && (msrComponent != null))
                         {
                             using (MsrData msrData = new MsrData())
                             {
-                                while (_msrComponent.ReadMsr(msrData))
+                                while (msrComponent.ReadMsr(msrData))
                                 {
                                     if (_msrEvent != null)
                                         _msrEvent(this, new TORMEREXMsrEventArgs(msrData.Index, Handle, msrData.Content, msrData.TimestampHigh, msrData.TimestampLow));
@@ -1683,11 +1700,12 @@ namespace Calrefen.TORMEREX
 
                     if ((value & Event.DeviceOcr) == Event.DeviceOcr)
                     {
-                        if ((_ocrEvent != null) && (_ocrComponent != null))
+                        Ocr ocrComponent = _ocrComponent;
+                        if ((_ocrEvent != null) && (ocrComponent != null))
                         {
                             using (OcrData ocrData = new OcrData())
                             {
-                                while (_ocrComponent.ReadOcr(ocrData))
+                                while (ocrComponent.ReadOcr(ocrData))
                                 {
                                     if (_ocrEvent != null)
                                     {

@@ -49,13 +49,13 @@ namespace Calrefen.TORMEREX
             // reentrant on the same thread, so nested use by isInitialized works.
             lock (_lockIsInitialized)
             {
-                // Reset event-registration
-                _debugEvent = null;
-
                 // If you try to initialize an already initialized library,
                 // do nothing.
                 if (_isInitialized)
                     return;
+
+                // Reset event-registration
+                _debugEvent = null;
 
                 // initialize null reference adress
                 _nativeThisPtr = IntPtr.Zero;
@@ -63,7 +63,10 @@ namespace Calrefen.TORMEREX
                 // create instance of the root object
                 _tormerexObject = new TORMEREXObject();
 
-                // pin managed instance of this object and get unmanaged address
+                // pin managed instance of this object and get unmanaged address; the pin of a
+                // failed earlier Initialize is released first
+                if (_nativeThisHandle.IsAllocated)
+                    _nativeThisHandle.Free();
                 _nativeThisHandle = GCHandle.Alloc(_pinMeObj, GCHandleType.Pinned);
                 _nativeThisPtr = _nativeThisHandle.AddrOfPinnedObject();
 

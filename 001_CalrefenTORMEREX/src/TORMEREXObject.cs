@@ -25,28 +25,24 @@ namespace Calrefen.TORMEREX
         }
 
         /// <summary>
-        /// The native handle is destroyed only when disposing is true; the finalizer path marks the
-        /// object disposed without releasing it.
+        /// The native handle is destroyed on both paths, by Dispose and by the finalizer.
         /// </summary>
         internal virtual void Dispose(bool disposing)
         {
             if (!_disposed)
             {
-                if (disposing)
+                try
                 {
-                    try
+                    if (_handle != IntPtr.Zero)
                     {
-                        if (_handle != IntPtr.Zero)
-                        {
-                            DDevApiNative.TORMEREXDestroyHandle(_handle);
-                        }
+                        DDevApiNative.TORMEREXDestroyHandle(_handle);
                     }
-                    finally
-                    {
-                        // Cleared even if TORMEREXDestroyHandle throws, so a repeated Dispose never
-                        // passes the same handle to it again.
-                        _handle = IntPtr.Zero;
-                    }
+                }
+                finally
+                {
+                    // Cleared even if TORMEREXDestroyHandle throws, so a repeated Dispose never
+                    // passes the same handle to it again.
+                    _handle = IntPtr.Zero;
                 }
                 _disposed = true;
             }

@@ -92,10 +92,10 @@ namespace DeviceUpdater {
                 _guids = guids;
                 foreach(Guid guid in _guids) {
                     string license = MainController.Instance.Device.ShowLicense(guid);
-                    // Entries are keyed by the GUID string. Bare "\n" is replaced because a
-                    // multiline TextBox breaks lines only on Environment.NewLine. A duplicate GUID
-                    // throws, which ends the loop and leaves the list unbound.
-                    Licenses.Add(guid.ToString(), license.Replace("\n", Environment.NewLine));
+                    // Entries are keyed by the GUID string, so a duplicate GUID is listed once. Bare
+                    // "\n" is replaced because a multiline TextBox breaks lines only on
+                    // Environment.NewLine.
+                    Licenses[guid.ToString()] = license.Replace("\n", Environment.NewLine);
                 }
                 // Binding happens only after every license is loaded; binding selects the first
                 // row, which fills the text box with its license.

@@ -323,10 +323,10 @@ public class ApiIntf {
   }
 
   /// <summary>
-  /// The message is passed in as a .NET string together with a size. GetErrorTextDotNet returns the
-  /// text as a managed string instead.
+  /// The message is written into cMessage, whose capacity must be at least nMessageSz.
+  /// GetErrorTextDotNet returns the text as a managed string instead.
   /// </summary>
-  public static void GetErrorText(int nErrorcode, string cMessage, int nMessageSz) {
+  public static void GetErrorText(int nErrorcode, System.Text.StringBuilder cMessage, int nMessageSz) {
     ApiIntfPINVOKE.GetErrorText(nErrorcode, cMessage, nMessageSz);
   }
 

@@ -137,7 +137,7 @@ class ApiIntfPINVOKE {
   public static extern int GetLastErrorCode();
 
   [DllImport("MPR8200DevAPI.dll", EntryPoint="CSharp_GetErrorText")]
-  public static extern void GetErrorText(int jarg1, string jarg2, int jarg3);
+  public static extern void GetErrorText(int jarg1, System.Text.StringBuilder jarg2, int jarg3);
 
   [DllImport("MPR8200DevAPI.dll", EntryPoint="CSharp_TAPIInfo_CompileTime_set")]
   public static extern void TAPIInfo_CompileTime_set(HandleRef jarg1, string jarg2);
@@ -273,6 +273,9 @@ class ApiIntfPINVOKE {
 
   [DllImport("MPR8200DevAPI.dll", EntryPoint="CSharp_UpdateInfoHandler_OnEvent")]
   public static extern int UpdateInfoHandler_OnEvent(HandleRef jarg1, int jarg2, int jarg3, int jarg4, int jarg5, HandleRef jarg6);
+
+  [DllImport("MPR8200DevAPI.dll", EntryPoint="CSharp_UpdateInfoHandler_OnEventSwigExplicitUpdateInfoHandler")]
+  public static extern int UpdateInfoHandler_OnEventSwigExplicitUpdateInfoHandler(HandleRef jarg1, int jarg2, int jarg3, int jarg4, int jarg5, HandleRef jarg6);
 
   [DllImport("MPR8200DevAPI.dll", EntryPoint="CSharp_new_UpdateInfoHandler")]
   public static extern IntPtr new_UpdateInfoHandler();

@@ -33,7 +33,9 @@ public class UpdateInfoHandler : IDisposable {
   }
 
   public virtual int OnEvent(int nCurrentLine, int nLines, int finishedIn, int success, SWIGTYPE_p_void optional) {
-    int ret = ApiIntfPINVOKE.UpdateInfoHandler_OnEvent(swigCPtr, nCurrentLine, nLines, finishedIn, success, SWIGTYPE_p_void.getCPtr(optional));
+    // When a subclass overrides OnEvent, base.OnEvent takes the explicit entry point rather than
+    // the virtual one, which would call the override again.
+    int ret = (SwigDerivedClassHasMethod("OnEvent", swigMethodTypes0) ? ApiIntfPINVOKE.UpdateInfoHandler_OnEventSwigExplicitUpdateInfoHandler(swigCPtr, nCurrentLine, nLines, finishedIn, success, SWIGTYPE_p_void.getCPtr(optional)) : ApiIntfPINVOKE.UpdateInfoHandler_OnEvent(swigCPtr, nCurrentLine, nLines, finishedIn, success, SWIGTYPE_p_void.getCPtr(optional)));
     return ret;
   }
 

@@ -308,6 +308,12 @@ int CSharp_UpdateInfoHandler_OnEvent(void *self, int nCurrentLine, int nLines, i
     return handler->callback ? handler->callback(nCurrentLine, nLines, finishedIn, success, optional) : 0;
 }
 
+/* The handler's own OnEvent, which a managed override reaches through base.OnEvent. */
+int CSharp_UpdateInfoHandler_OnEventSwigExplicitUpdateInfoHandler(void *self, int nCurrentLine, int nLines, int finishedIn, int success, void *optional)
+{
+    return 0;
+}
+
 typedef struct { int unused; } OptionalData;
 
 void *CSharp_new_OptionalData(void) { return calloc(1, sizeof(OptionalData)); }

@@ -83,7 +83,9 @@ namespace DeviceUpdater.Controller
             }
             catch (Exception excepObj)
             {
+                // A package that cannot be read is not run.
                 _log.Error(excepObj);
+                throw;
             }
 
             if (_log.IsDebugEnabled)
@@ -373,8 +375,9 @@ namespace DeviceUpdater.Controller
             }
             catch (Exception excepObj)
             {
-                // On failure, DeviceUpdateSteps may stay unset or hold only part of the paths.
+                // Passed on, so that the run does not go on with unset or partly prefixed steps.
                 _log.Error(excepObj);
+                throw;
             }
 
             if (_log.IsDebugEnabled)

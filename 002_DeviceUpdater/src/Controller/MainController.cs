@@ -356,7 +356,7 @@ namespace DeviceUpdater.Controller
         /// Returns false only when the two version strings are exactly equal. If no version is
         /// given, the first line of the firmware file is used, and it must start with the
         /// 13-character tag ":FW-Version_ ". A file without that tag always counts as needing an
-        /// update. The file is opened even when a version is given.
+        /// update. The file is opened, and closed, even when a version is given.
         /// </summary>
         public bool CheckFwUpdateNeed(string InstalledFirmwareVersion,
                                                                 string AvailableFirmwareVersion, string AvailableFirmwareFileName)
@@ -387,6 +387,7 @@ namespace DeviceUpdater.Controller
             }
             else
             {
+                tr.Close();
                 if (AvailableFirmwareVersion == InstalledFirmwareVersion)
                 {
                     fwUpdateNeed = false;
@@ -498,15 +499,16 @@ namespace DeviceUpdater.Controller
                 StreamWriter sw = null;
                 List<DeviceUpdater.Model.Device.CalrefenDeviceTypes> exTypes
                          = new List<DeviceUpdater.Model.Device.CalrefenDeviceTypes>();
-                string dumpFileDir = Path.GetDirectoryName(dumpFileName);
-                Directory.CreateDirectory(dumpFileDir);
-                // The default stays at DumpError unless the loop completes. A file that cannot be
-                // created gives DumpErrorFile instead.
+                // The default stays at DumpError unless the loop completes. A file or folder that
+                // cannot be created gives DumpErrorFile instead.
                 DumpExitCode = DumpReturnCodes.DumpError;
                 try
                 {
                     try
                     {
+                        // A bare file name lies in the working folder.
+                        string dumpFileDir = Path.GetDirectoryName(Path.GetFullPath(dumpFileName));
+                        Directory.CreateDirectory(dumpFileDir);
                         _log.Info("Creating dump file \"" + dumpFileName + "\"");
                         fs = File.Create(dumpFileName);
                         sw = new StreamWriter(fs);
@@ -575,7 +577,10 @@ namespace DeviceUpdater.Controller
                 }
                 finally
                 {
-                    // Runs on success and on failure alike, so a dump run always ends the process.
+                    // Runs on success and on failure alike, so a dump run always ends the process,
+                    // with the lines written so far in its file.
+                    if (sw != null)
+                        sw.Close();
                     System.Windows.Forms.Application.Exit();
                 }
             })
@@ -1270,11 +1275,9 @@ namespace DeviceUpdater.Controller
                                                 tryVcom = false;
                                             }
                                         }
-                                        // Device is not cleared at the start of the scan. If it
-                                        // was already set before this call, the first pass breaks
-                                        // here even when dev failed to connect, and that dev is
-                                        // not disposed.
-                                        if (Device != null)
+                                        // Device is not cleared at the start of the scan, so
+                                        // the loop ends only when this dev has connected.
+                                        if (Device == dev)
                                         {
                                             break;
                                         }
@@ -1337,7 +1340,7 @@ namespace DeviceUpdater.Controller
                                         tryVcom = false;
                                     }
                                 }
-                                if (Device == null)
+                                if (Device != dev)
                                 {
                                     dev.Dispose();
                                     dev = null;
@@ -1419,7 +1422,7 @@ namespace DeviceUpdater.Controller
                                                     tryVcom = false;
                                                 }
                                             }
-                                            if (Device != null)
+                                            if (Device == dev)
                                             {
                                                 break;
                                             }
@@ -2339,11 +2342,11 @@ namespace DeviceUpdater.Controller
                                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 }
                                 break;
-                            // waitDuration, interval and timeout are not set for display images,
-                            // so they stay at 0: the Disconnect() after the reboot lets
-                            // DupDisconnectWait return at once.
                             case DeviceUpdateStepType.DisplayImage:
                                 DeviceUpdateStepDisplayImage dusDi = (DeviceUpdateStepDisplayImage)updStep;
+                                waitDuration = 0;
+                                timeout = 15000;
+                                interval = 1000;
                                 deviceDisconnectAwaited = dusDi.Reboot;
                                 _log.Info("Updating device with " + nextStep + ": " + dusDi.Value);
                                 _deviceUpdatePackageHandler.AddUpdateLogLine("Updating device with "
@@ -2580,6 +2583,8 @@ namespace DeviceUpdater.Controller
             catch (Exception ex)
             {
                 _log.Error(ex);
+                // The next tick ends the run in its Error step.
+                AsyncDupHandlingErrorMessage = ex.Message;
                 if (UpdatePackageFinished != null)
                 {
                     UpdatePackageFinished(this,

@@ -431,9 +431,11 @@ namespace DeviceUpdater.Model.Device
         /// </summary>
         private void AsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            _asyncWorker.DoWork -= AsyncSetRfidConfig;
-            _asyncWorker.RunWorkerCompleted -= AsyncWorker_RunWorkerCompleted;
-            _asyncWorker.Dispose();
+            // The finished worker is the sender; _asyncWorker may already hold a newer one.
+            BackgroundWorker worker = (BackgroundWorker)sender;
+            worker.DoWork -= AsyncSetRfidConfig;
+            worker.RunWorkerCompleted -= AsyncWorker_RunWorkerCompleted;
+            worker.Dispose();
         }
 
         /// <summary>
@@ -557,8 +559,7 @@ namespace DeviceUpdater.Model.Device
         /// <summary>
         /// Runs the configuration in the background and returns at once; results arrive only
         /// through RfidConfigUpdateProgressChanged and RfidConfigUpdateFinished. Each call replaces
-        /// _asyncWorker, so starting a second run before the first completes leaves the completion
-        /// handler disposing the newer worker.
+        /// _asyncWorker; the completion handler disposes the worker that finished.
         /// </summary>
         public void SetRfidConfig(XDocument rfidConfig)
         {

@@ -716,11 +716,13 @@ namespace DeviceUpdater.Model.Device
         /// </summary>
         private void AsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            _asyncWorker.DoWork -= new DoWorkEventHandler(AsyncSetConfig);
-            _asyncWorker.DoWork -= new DoWorkEventHandler(AsyncSetFirmware);
+            // The finished worker is the sender; _asyncWorker may already hold a newer one.
+            BackgroundWorker worker = (BackgroundWorker)sender;
+            worker.DoWork -= new DoWorkEventHandler(AsyncSetConfig);
+            worker.DoWork -= new DoWorkEventHandler(AsyncSetFirmware);
             
-            _asyncWorker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(AsyncWorker_RunWorkerCompleted);
-            _asyncWorker.Dispose();
+            worker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(AsyncWorker_RunWorkerCompleted);
+            worker.Dispose();
         }
 
         /// <summary>

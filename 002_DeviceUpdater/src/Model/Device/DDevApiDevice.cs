@@ -502,9 +502,8 @@ namespace DeviceUpdater.Model.Device
                 _log.Debug(LogUtils.GetParamLog("pos", pos));
             }
 
-            // True is returned when there is no device to store into; false only when the store
-            // call itself throws.
-            Boolean returnValue = true;
+            // False is returned when there is no device to store into or the store call throws.
+            Boolean returnValue = false;
 
             if (_device != null)
             {

@@ -131,8 +131,7 @@ namespace DeviceUpdater.Model.Device
             try
             {
                 // A new worker is created for each call and replaces the previous reference. Its
-                // completion handler unhooks and disposes whatever _asyncWorker refers to at that
-                // time.
+                // completion handler unhooks and disposes the worker that finished.
                 _asyncWorker = new BackgroundWorker();
                 _asyncWorker.DoWork += AsyncSetLicense;
                 _asyncWorker.RunWorkerCompleted += AsyncWorker_RunWorkerCompleted;
@@ -621,8 +620,10 @@ namespace DeviceUpdater.Model.Device
                 _log.Debug(LogUtils.GetEnterLog(MethodBase.GetCurrentMethod()));
             }
 
-            // disable events
+            // disable events; the scan runtime's device is shared by every instance
             _performDeviceEvents = false;
+            _device.OnStateChanged -= IconStateChanged;
+            _device.OnProgress -= IconProgress;
             _device.Close();
 
             if (_log.IsDebugEnabled)
@@ -885,9 +886,11 @@ namespace DeviceUpdater.Model.Device
 
         private void AsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            _asyncWorker.DoWork -= this.AsyncSetLicense;
-            _asyncWorker.RunWorkerCompleted -= this.AsyncWorker_RunWorkerCompleted;
-            _asyncWorker.Dispose();
+            // The finished worker is the sender; _asyncWorker may already hold a newer one.
+            BackgroundWorker worker = (BackgroundWorker)sender;
+            worker.DoWork -= this.AsyncSetLicense;
+            worker.RunWorkerCompleted -= this.AsyncWorker_RunWorkerCompleted;
+            worker.Dispose();
         }
         
         #endregion Async Process Handling

@@ -1159,12 +1159,14 @@ namespace DeviceUpdater.Model.Device
         /// </summary>
         private void AsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            _asyncWorker.DoWork -= AsyncSetLicense;
-            _asyncWorker.DoWork -= AsyncSetConfig;
-            _asyncWorker.DoWork -= AsyncSetFirmware;
-            _asyncWorker.DoWork -= AsyncSetBootloader;
-            _asyncWorker.RunWorkerCompleted -= AsyncWorker_RunWorkerCompleted;
-            _asyncWorker.Dispose();
+            // The finished worker is the sender; _asyncWorker may already hold a newer one.
+            BackgroundWorker worker = (BackgroundWorker)sender;
+            worker.DoWork -= AsyncSetLicense;
+            worker.DoWork -= AsyncSetConfig;
+            worker.DoWork -= AsyncSetFirmware;
+            worker.DoWork -= AsyncSetBootloader;
+            worker.RunWorkerCompleted -= AsyncWorker_RunWorkerCompleted;
+            worker.Dispose();
         }
 
         /// <summary>

@@ -270,11 +270,13 @@ namespace DeviceUpdater.Model.Device {
         /// <param name="sender"> The sender object.</param>
         /// <param name="e"> The asynchronous event arguments.</param>
         private void AsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
+            // The finished worker is the sender; _asyncWorker may already hold a newer one.
+            BackgroundWorker worker = (BackgroundWorker)sender;
             // The handlers are detached before disposal so the finished worker keeps no references
             // to this device.
-            _asyncWorker.DoWork -= AsyncSetLicense;
-            _asyncWorker.RunWorkerCompleted -= AsyncWorker_RunWorkerCompleted;
-            _asyncWorker.Dispose();
+            worker.DoWork -= AsyncSetLicense;
+            worker.RunWorkerCompleted -= AsyncWorker_RunWorkerCompleted;
+            worker.Dispose();
         }
     }
 }

@@ -196,11 +196,13 @@ namespace DeviceUpdater.Model.Device
 		/// </summary>
 		private void AsyncWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
-			this._asyncWorker.DoWork -= new DoWorkEventHandler(this.AsyncSetConfig);
-			this._asyncWorker.DoWork -= new DoWorkEventHandler(this.AsyncSetFirmware);
-			this._asyncWorker.DoWork -= new DoWorkEventHandler(this.AsyncSetBootloader);
-			this._asyncWorker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(this.AsyncWorker_RunWorkerCompleted);
-			this._asyncWorker.Dispose();
+			// The finished worker is the sender; _asyncWorker may already hold a newer one.
+			BackgroundWorker worker = (BackgroundWorker)sender;
+			worker.DoWork -= new DoWorkEventHandler(this.AsyncSetConfig);
+			worker.DoWork -= new DoWorkEventHandler(this.AsyncSetFirmware);
+			worker.DoWork -= new DoWorkEventHandler(this.AsyncSetBootloader);
+			worker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(this.AsyncWorker_RunWorkerCompleted);
+			worker.Dispose();
 		}
 
 		public override void ClearDisplayImage(int page, int pos)
