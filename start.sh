@@ -5,4 +5,4 @@
 here=$(cd "$(dirname "$0")" && pwd)
 export LD_LIBRARY_PATH="$here/stubs/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}" MONO_IOMAP=all temp="${temp:-${TMPDIR:-/tmp}}"
 xvfb=(); [ -n "${DISPLAY:-}" ] || xvfb=(xvfb-run -a -s "-screen 0 1280x1024x24")
-exec "${xvfb[@]}" mono "$here/002_DeviceUpdater/bin/Debug/net48/DeviceUpdater.exe" "$@"
+exec "${xvfb[@]}" mono "$here/DeviceUpdater/bin/Debug/net48/DeviceUpdater.exe" "$@"
