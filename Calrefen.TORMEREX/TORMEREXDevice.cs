@@ -225,7 +225,7 @@ namespace Calrefen.TORMEREX
                     // the device reports a reader. Creating it may need a connected device,
                     // because NumberOfMsrs is a device property.
                     if (_msrComponent == null && NumberOfMsrs > 0)
-                        _msrComponent = new Msr(this, 0);
+                        _msrComponent = new Msr(this, Helper.INDEX_DEFAULT_MSR);
                     EventFilter |= Event.DeviceMsr;
                 }
                 _msrEvent += value;
@@ -259,7 +259,7 @@ namespace Calrefen.TORMEREX
                 if (_ocrEvent == null)
                 {
                     if (_ocrComponent == null && NumberOfOcrs > 0)
-                        _ocrComponent = new Ocr(this, 0);
+                        _ocrComponent = new Ocr(this, Helper.INDEX_DEFAULT_OCR);
                     EventFilter |= Event.DeviceOcr;
                 }
                 _ocrEvent += value;
@@ -291,7 +291,7 @@ namespace Calrefen.TORMEREX
                 {
                     if (_barcodeComponent == null && NumberOfBcrs > 0)
                     {
-                        _barcodeComponent = new TORMEREXBcr(this, 0);
+                        _barcodeComponent = new TORMEREXBcr(this, Helper.INDEX_DEFAULT_BARCODE);
                         // Uses a queue of 10 barcode entries. pollEvents drains this queue on each
                         // barcode event.
                         _barcodeComponent.QueueSize = 10;
@@ -409,16 +409,16 @@ namespace Calrefen.TORMEREX
             // again for the handlers still subscribed.
             Helper.ThrowIfFail(DDevApiNative.TORMEREXConnect(Handle));
             if (_imagerComponent == null && NumberOfImagers > 0)
-                _imagerComponent = new TORMEREXImager(this, 0);
+                _imagerComponent = new TORMEREXImager(this, Helper.INDEX_DEFAULT_IMAGER);
             if (_barcodeEvent != null && _barcodeComponent == null && NumberOfBcrs > 0)
             {
-                _barcodeComponent = new TORMEREXBcr(this, 0);
+                _barcodeComponent = new TORMEREXBcr(this, Helper.INDEX_DEFAULT_BARCODE);
                 _barcodeComponent.QueueSize = 10;
             }
             if (_msrEvent != null && _msrComponent == null && NumberOfMsrs > 0)
-                _msrComponent = new Msr(this, 0);
+                _msrComponent = new Msr(this, Helper.INDEX_DEFAULT_MSR);
             if (_ocrEvent != null && _ocrComponent == null && NumberOfOcrs > 0)
-                _ocrComponent = new Ocr(this, 0);
+                _ocrComponent = new Ocr(this, Helper.INDEX_DEFAULT_OCR);
         }
 
         /// <summary>
