@@ -39,7 +39,7 @@ namespace Calrefen.TORMEREX
      /// <param name="context">Caller context, which is passed directly to the callback method.</param>
      /// <returns>Returns TORMEREX_NO_ERROR on success; otherwise an appropriate error code.</returns>
      [DllImport(__NATIVE_DLL_NAME__)]
-     internal static extern int TORMEREXEnumDevices(TormeRexEnumDeviceFunc enumDeviceCallback,
+     internal static extern int TORMEREXEnumDevices(TORMEREXEnumDeviceFunc enumDeviceCallback,
                                                IntPtr context);
 
      /// <summary>
@@ -983,7 +983,7 @@ namespace Calrefen.TORMEREX
      /// It will called for each device which is supported.
      /// </summary>
      [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-     internal delegate int TormeRexEnumDeviceFunc(string devicePath,
+     internal delegate int TORMEREXEnumDeviceFunc(string devicePath,
                                              IntPtr pContext);
    }
 }

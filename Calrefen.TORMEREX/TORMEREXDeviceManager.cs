@@ -104,7 +104,7 @@ namespace Calrefen.TORMEREX
             GCHandle deviceListHandle = GCHandle.Alloc(deviceList);
             try
             {
-                Helper.ThrowIfFail(DDevApiNative.TORMEREXEnumDevices(new DDevApiNative.TormeRexEnumDeviceFunc(enumDeviceCallback), (IntPtr)deviceListHandle));
+                Helper.ThrowIfFail(DDevApiNative.TORMEREXEnumDevices(new DDevApiNative.TORMEREXEnumDeviceFunc(enumDeviceCallback), (IntPtr)deviceListHandle));
             }
             finally
             {
