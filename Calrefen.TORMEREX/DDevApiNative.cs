@@ -893,15 +893,15 @@ namespace Calrefen.TORMEREX
         
         string sha256sum = "";
         
-        using (Stream arg = Assembly.GetExecutingAssembly().GetManifestResourceStream(resource))
-        using (Stream bf = new BufferedStream(arg, 120000))
+        using (Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resource))
+        using (Stream bufferedStream = new BufferedStream(resourceStream, 120000))
         using (SHA256CryptoServiceProvider sha = new SHA256CryptoServiceProvider())
         {
-           byte[] hashBytes = sha.ComputeHash(bf);
+           byte[] hashBytes = sha.ComputeHash(bufferedStream);
            sha256sum = BitConverter.ToString(hashBytes).Replace("-","");
         }
 
-        using (Stream arg = Assembly.GetExecutingAssembly().GetManifestResourceStream(resource))
+        using (Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resource))
         {
 
            try
@@ -909,10 +909,10 @@ namespace Calrefen.TORMEREX
               using (Stream outfile = File.Create(outfilename))
               {
                  byte[] buffer = new byte[65536];
-                 int totalBytesCopied;
-                 while ((totalBytesCopied = arg.Read(buffer, 0, 65536)) >= 1)
+                 int bytesRead;
+                 while ((bytesRead = resourceStream.Read(buffer, 0, buffer.Length)) >= 1)
                  {
-                    outfile.Write(buffer, 0, totalBytesCopied);
+                    outfile.Write(buffer, 0, bytesRead);
                  }
               }
            } catch (Exception) {
@@ -923,10 +923,10 @@ namespace Calrefen.TORMEREX
 
         // Whoever wrote the file, it is checked before it is loaded, and it stays open for reading
         // only until then, so it cannot be replaced between the check and the load.
-        using (FileStream bf = new FileStream(outfilename, FileMode.Open, FileAccess.Read, FileShare.Read))
+        using (FileStream outfileStream = new FileStream(outfilename, FileMode.Open, FileAccess.Read, FileShare.Read))
         using (SHA256CryptoServiceProvider sha = new SHA256CryptoServiceProvider())
         {
-           byte[] hashBytes = sha.ComputeHash(bf);
+           byte[] hashBytes = sha.ComputeHash(outfileStream);
            string outfilesum = BitConverter.ToString(hashBytes).Replace("-", string.Empty);
            if(!outfilesum.Equals(sha256sum)){
               throw new IOException("Failed loading library "+outfilename +". Consistency check failed.");
