@@ -138,18 +138,18 @@ namespace Calrefen.TORMEREX
         internal byte[] GetPropertyData( Property property )
         {
             byte[] retValue = null;
-            int getLength = 0;
-            Helper.ThrowIfFail( DDevApiNative.TORMEREXGetPropertyDataSize( _handle, property.PropertyId, out getLength ) );
+            int dataSize = 0;
+            Helper.ThrowIfFail( DDevApiNative.TORMEREXGetPropertyDataSize( _handle, property.PropertyId, out dataSize ) );
             // The buffer is sized by the first call and filled by the second; a reported size of 0
             // yields an empty array.
-            byte[] array = new byte[getLength];
-            GCHandle pinnedArray = GCHandle.Alloc(array, GCHandleType.Pinned);
+            byte[] data = new byte[dataSize];
+            GCHandle pinnedArray = GCHandle.Alloc(data, GCHandleType.Pinned);
 
             try
             {
                 IntPtr pointerToData = pinnedArray.AddrOfPinnedObject();
-                Helper.ThrowIfFail( DDevApiNative.TORMEREXGetPropertyData( _handle, property.PropertyId, pointerToData, out getLength ) );
-                retValue = array;
+                Helper.ThrowIfFail( DDevApiNative.TORMEREXGetPropertyData( _handle, property.PropertyId, pointerToData, out dataSize ) );
+                retValue = data;
             }
             finally
             {
