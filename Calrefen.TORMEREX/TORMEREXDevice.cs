@@ -702,17 +702,17 @@ namespace Calrefen.TORMEREX
         {
             // The array is pinned so its address stays valid during the native write. A null value
             // gives length 0.
-            GCHandle alloc = GCHandle.Alloc(value, GCHandleType.Pinned);
+            GCHandle valueHandle = GCHandle.Alloc(value, GCHandleType.Pinned);
             try
             {
-                IntPtr buffer = alloc.AddrOfPinnedObject();
+                IntPtr buffer = valueHandle.AddrOfPinnedObject();
                 int length = value == null ? 0 : value.Length;
 
                 Helper.ThrowIfFail(DDevApiNative.TORMEREXSetNvramData(Handle, (int)nvramId, keyId, buffer, length));
             }
             finally
             {
-                alloc.Free();
+                valueHandle.Free();
             }
         }
 
@@ -1595,8 +1595,8 @@ namespace Calrefen.TORMEREX
         {
             try
             {
-                GCHandle h = (GCHandle)pContext;
-                ProgressHandler handler = h.Target as ProgressHandler;
+                GCHandle handle = (GCHandle)pContext;
+                ProgressHandler handler = handle.Target as ProgressHandler;
                 if (handler != null)
                     handler(currentStep, numSteps, currentTask);
             }
@@ -1626,22 +1626,22 @@ namespace Calrefen.TORMEREX
                     int returnValue = DDevApiNative.TORMEREXWaitForEvent(Handle, (int)EventFilter, Helper.TIMEOUT_WAIT_FOR_EVENT, IntPtr.Zero);
                     if (returnValue == 0)
                         continue;
-                    Event value = (Event)returnValue;
+                    Event events = (Event)returnValue;
 
-                    if ((value & Event.DeviceArrival) == Event.DeviceArrival)
+                    if ((events & Event.DeviceArrival) == Event.DeviceArrival)
                     {
                         if (_deviceStatusChangedEvent != null)
                             _deviceStatusChangedEvent(this, new TORMEREXDeviceAttachStatusEventArgs(Handle, true));
                     }
 
-                    if ((value & Event.DeviceRemoval) == Event.DeviceRemoval)
+                    if ((events & Event.DeviceRemoval) == Event.DeviceRemoval)
                     {
                         if (_deviceStatusChangedEvent != null)
                             _deviceStatusChangedEvent(this, new TORMEREXDeviceAttachStatusEventArgs(Handle, false));
                     }
 
 
-                    if ((value & Event.DeviceDocumentStatusChanged) == Event.DeviceDocumentStatusChanged)
+                    if ((events & Event.DeviceDocumentStatusChanged) == Event.DeviceDocumentStatusChanged)
                     {
                         // DocumentStatus is read again as a property here, so the args carry the
                         // status at handling time.
@@ -1649,13 +1649,13 @@ namespace Calrefen.TORMEREX
                             _docStatusChangedEvent(this, new TORMEREXDocumentStatusChangedEventArgs(Handle, DocumentStatus));
                     }
 
-                    if ((value & Event.DevicePowerModeChanged) == Event.DevicePowerModeChanged)
+                    if ((events & Event.DevicePowerModeChanged) == Event.DevicePowerModeChanged)
                     {
                         if (_powerModeChangedEvent != null)
                             _powerModeChangedEvent(this, new TORMEREXPowerModeChangedEventArgs(Handle, PowerSaveMode));
                     }
 
-                    if ((value & Event.DeviceBarcode) == Event.DeviceBarcode)
+                    if ((events & Event.DeviceBarcode) == Event.DeviceBarcode)
                     {
                         // The reader component is created only when the first handler subscribes
                         // and the device reports at least one reader. If there is no reader, the
@@ -1682,7 +1682,7 @@ namespace Calrefen.TORMEREX
                         }
                     }
 
-                    if ((value & Event.DeviceMsr) == Event.DeviceMsr)
+                    if ((events & Event.DeviceMsr) == Event.DeviceMsr)
                     {
                         Msr msrComponent = _msrComponent;
                         if ((_msrEvent != null) && (msrComponent != null))
@@ -1698,7 +1698,7 @@ namespace Calrefen.TORMEREX
                         }
                     }
 
-                    if ((value & Event.DeviceOcr) == Event.DeviceOcr)
+                    if ((events & Event.DeviceOcr) == Event.DeviceOcr)
                     {
                         Ocr ocrComponent = _ocrComponent;
                         if ((_ocrEvent != null) && (ocrComponent != null))
@@ -1725,7 +1725,7 @@ namespace Calrefen.TORMEREX
                         }
                     }
 
-                    if ((value & Event.DeviceImageAvailable) == Event.DeviceImageAvailable)
+                    if ((events & Event.DeviceImageAvailable) == Event.DeviceImageAvailable)
                     {
                         // The imager component exists only after Connect on a device with at least
                         // one imager, and Disconnect removes it. Image events that arrive outside
@@ -1742,7 +1742,7 @@ namespace Calrefen.TORMEREX
                             }
                         }
                     }
-                    if ((value & Event.DeviceImageRequestDone) == Event.DeviceImageRequestDone)
+                    if ((events & Event.DeviceImageRequestDone) == Event.DeviceImageRequestDone)
                     {
                         if (_imageRequestDoneEvent != null)
                         {
@@ -1750,7 +1750,7 @@ namespace Calrefen.TORMEREX
                         }
                     }
 
-                    if ((value & Event.DeviceProximity) == Event.DeviceProximity)
+                    if ((events & Event.DeviceProximity) == Event.DeviceProximity)
                     {
                         if (_proximityEvent != null)
                         {
@@ -1763,7 +1763,7 @@ namespace Calrefen.TORMEREX
                         }
                     }
 
-                    if ((value & Event.DeviceSerialStreamReceiveData) == Event.DeviceSerialStreamReceiveData)
+                    if ((events & Event.DeviceSerialStreamReceiveData) == Event.DeviceSerialStreamReceiveData)
                     {
                         // A new serial event has occured, check if there is any new data to read
                         while (true)
