@@ -1,5 +1,4 @@
 using System;
-using Calrefen.TORMEREX.Utils;
 
 namespace Calrefen.TORMEREX {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Reflection;
-using Calrefen.TORMEREX.Utils;
 using Calrefen.TORMEREX.Utils.Utils;
 using log4net;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Text;
-using Calrefen.TORMEREX;
 using System.Drawing;
 
 namespace Calrefen.TORMEREX
