@@ -14,15 +14,13 @@ namespace Calrefen.TORMEREX
         {
             // The native last error is read when the exception is built, so it must be constructed
             // right after the failing call, before any other native call.
-            var lastError = getLastError();
-            _resultCode = (TORMEREXResult)lastError;
+            _resultCode = (TORMEREXResult)getLastError();
         }
 
         internal TORMEREXException(Exception innerException)
             : base(getExceptionMessage(), innerException)
         {
-            var lastError = getLastError();
-            _resultCode = (TORMEREXResult)lastError;
+            _resultCode = (TORMEREXResult)getLastError();
         }
 
         internal TORMEREXException(TORMEREXResult resultCode)

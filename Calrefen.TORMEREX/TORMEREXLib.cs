@@ -286,8 +286,7 @@ namespace Calrefen.TORMEREX
         {
             if (!isInitialized)
             {
-                InvalidOperationException ex = new InvalidOperationException("TORMEREXLib is not initialized. Call TORMEREXLib.Initialize() before using the TORMEREXLib functionality");
-                throw ex;
+                throw new InvalidOperationException("TORMEREXLib is not initialized. Call TORMEREXLib.Initialize() before using the TORMEREXLib functionality");
             }
         }
 
