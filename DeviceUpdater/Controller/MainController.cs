@@ -50,7 +50,7 @@ namespace DeviceUpdater.Controller
 
         private readonly System.Timers.Timer _reconnectTimer;
 
-        private DeviceUpdater.Model.Device.CalrefenDeviceTypes _currentDupDeviceType;
+        private CalrefenDeviceTypes _currentDupDeviceType;
 
         private string _asyncDupHandlingErrorMessage = "";
 
@@ -79,7 +79,7 @@ namespace DeviceUpdater.Controller
         /// Device types already handled in this package run. They are passed as exclusions to each
         /// scan so that readers are updated one after another.
         /// </summary>
-        private List<DeviceUpdater.Model.Device.CalrefenDeviceTypes> _processedDupDeviceTypes;
+        private List<CalrefenDeviceTypes> _processedDupDeviceTypes;
 
         private bool _deviceUpdatePackageHandlingProgress;
 
@@ -89,46 +89,46 @@ namespace DeviceUpdater.Controller
         /// </summary>
         internal Hashtable _rfidConfigTable = new Hashtable();
 
-        private MessageBoxIcon _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+        private MessageBoxIcon _dupHandlingErrorIcon = MessageBoxIcon.Hand;
 
         private string _dupHandlingErrorMessage = "";
 
         private string _dupHandlingErrorTitle = "";
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             BootloaderUpdateFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             BootloaderUpdateProgressChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             ConfigUpdateFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             ConfigUpdateProgressChanged;
 
         public event EventHandler<DeviceConnectionEventArgs>
             DeviceConnectionChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             FirmwareUpdateFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             FirmwareUpdateProgressChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             LicenseSetFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             LicenseSetProgressChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             RfidConfigUpdateFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             RfidConfigUpdateProgressChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             UpdatePackageFinished;
 
         public static CallMode CallMode
@@ -202,7 +202,7 @@ namespace DeviceUpdater.Controller
             }
         }
 
-        public DeviceUpdater.Model.Device.CalrefenDevice
+        public CalrefenDevice
             Device { get; private set; }
 
         public bool DeviceUpdatePackageHandlingProgress
@@ -260,16 +260,16 @@ namespace DeviceUpdater.Controller
             if (Environment.OSVersion.Version.Major > 5)
             {
                 TORMEREXLib.Initialize();
-                Calrefen.TORMEREX.TORMEREXDeviceManager.DeviceFilter = @"^(BGR|SR|ID1|PENTA)\";
+                TORMEREXDeviceManager.DeviceFilter = @"^(BGR|SR|ID1|PENTA)\";
                 DDevApiDevice._apiName = "CalrefenDeviceApi";
                 DDevApiDevice._apiVersionMajor
-                     = Calrefen.TORMEREX.TORMEREXLib.ApiVersion.Substring(0,
-                                                             Calrefen.TORMEREX.TORMEREXLib.ApiVersion.IndexOf("."));
+                     = TORMEREXLib.ApiVersion.Substring(0,
+                                                             TORMEREXLib.ApiVersion.IndexOf("."));
                 DDevApiDevice._apiVersionMinor
-                     = Calrefen.TORMEREX.TORMEREXLib.ApiVersion.Substring(Calrefen.TORMEREX.TORMEREXLib.ApiVersion.IndexOf(".")
+                     = TORMEREXLib.ApiVersion.Substring(TORMEREXLib.ApiVersion.IndexOf(".")
                                                              + 1);
-                DDevApiDevice._apiCompileTimestamp = Calrefen.TORMEREX.TORMEREXLib.ApiCompileDate + " "
-                                                     + Calrefen.TORMEREX.TORMEREXLib.ApiCompileTime;
+                DDevApiDevice._apiCompileTimestamp = TORMEREXLib.ApiCompileDate + " "
+                                                     + TORMEREXLib.ApiCompileTime;
             }
             else
             {
@@ -279,7 +279,7 @@ namespace DeviceUpdater.Controller
             // Each non-empty CRLF-separated line is "key;value". A line without a semicolon throws
             // IndexOutOfRange, and a repeated key throws from Hashtable.Add, so either one stops
             // the constructor.
-            String[] rfidConfigTableSource = DeviceUpdater.Properties.Resources.RfidConfig.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            String[] rfidConfigTableSource = Resources.RfidConfig.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             String[] tableEntry;
             foreach (String tableLine in rfidConfigTableSource)
             {
@@ -497,8 +497,8 @@ namespace DeviceUpdater.Controller
                 _log.Info("Dump started.");
                 FileStream fs = null;
                 StreamWriter sw = null;
-                List<DeviceUpdater.Model.Device.CalrefenDeviceTypes> exTypes
-                         = new List<DeviceUpdater.Model.Device.CalrefenDeviceTypes>();
+                List<CalrefenDeviceTypes> exTypes
+                         = new List<CalrefenDeviceTypes>();
                 // The default stays at DumpError unless the loop completes. A file or folder that
                 // cannot be created gives DumpErrorFile instead.
                 DumpExitCode = DumpReturnCodes.DumpError;
@@ -529,10 +529,10 @@ namespace DeviceUpdater.Controller
                             // ScanAndConnect is called while holding the lock, and Monitor.Wait
                             // releases it. This lets the worker's completion pulse reach this
                             // thread instead of being lost.
-                            lock (DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex)
+                            lock (Sync.ScanAndConnectFinishMutex)
                             {
                                 ScanAndConnect(exTypes.ToArray());
-                                Monitor.Wait(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex,
+                                Monitor.Wait(Sync.ScanAndConnectFinishMutex,
                                              timeout);
                             }
                             if (Device != null && Device.Connected)
@@ -581,7 +581,7 @@ namespace DeviceUpdater.Controller
                     // with the lines written so far in its file.
                     if (sw != null)
                         sw.Close();
-                    System.Windows.Forms.Application.Exit();
+                    Application.Exit();
                 }
             })
             {
@@ -665,12 +665,12 @@ namespace DeviceUpdater.Controller
         public DialogResult GuiMessage(string MessageText, string MessageTitle,
                                                                      MessageBoxButtons MessageButtons, MessageBoxIcon MessageIcon)
         {
-            DialogResult messageResult = System.Windows.Forms.DialogResult.None;
+            DialogResult messageResult = DialogResult.None;
             if (_mainController.ExecutionMode == ExecModes.Normal)
             {
                 MainForm.UIThread(() =>
                 {
-                    messageResult = System.Windows.Forms.MessageBox.Show(MainForm, MessageText,
+                    messageResult = MessageBox.Show(MainForm, MessageText,
                                                                           MessageTitle, MessageButtons, MessageIcon);
                     return;
                 });
@@ -701,7 +701,7 @@ namespace DeviceUpdater.Controller
             }
         }
 
-        public void ScanAndConnect(DeviceUpdater.Model.Device.CalrefenDeviceTypes[] ExcludingDeviceTypes)
+        public void ScanAndConnect(CalrefenDeviceTypes[] ExcludingDeviceTypes)
         {
             if (_log.IsDebugEnabled)
             {
@@ -719,7 +719,7 @@ namespace DeviceUpdater.Controller
             }
         }
 
-        public void ScanAndConnect(DeviceUpdater.Model.Device.CalrefenDeviceTypes SpecificDeviceType)
+        public void ScanAndConnect(CalrefenDeviceTypes SpecificDeviceType)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1212,22 +1212,22 @@ namespace DeviceUpdater.Controller
             }
             try
             {
-                DeviceUpdater.Model.Device.CalrefenDevice dev = null;
-                DeviceUpdater.Model.Device.CalrefenDeviceTypes devType;
+                CalrefenDevice dev = null;
+                CalrefenDeviceTypes devType;
                 bool found;
-                DeviceUpdater.Model.Device.CalrefenDeviceTypes[] exTypes;
+                CalrefenDeviceTypes[] exTypes;
 
                 switch (param1)
                 {
                     case ConnectMethods.Search:
                         {
-                            foreach (DeviceUpdater.Model.Device.CalrefenDeviceTypes devTypeFor in Enum.GetValues(typeof(DeviceUpdater.Model.Device.CalrefenDeviceTypes)))
+                            foreach (CalrefenDeviceTypes devTypeFor in Enum.GetValues(typeof(CalrefenDeviceTypes)))
                             {
                                 try
                                 {
                                     try
                                     {
-                                        dev = DeviceUpdater.Model.Device.CalrefenDevice.Create(devTypeFor);
+                                        dev = CalrefenDevice.Create(devTypeFor);
                                     }
                                     catch (Exception exCreate)
                                     {
@@ -1238,11 +1238,11 @@ namespace DeviceUpdater.Controller
                                     if (dev != null)
                                     {
                                         _log.Debug("Try to connect to " + dev.GetType());
-                                        if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                        if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                         {
                                             if (tryVcom)
                                             {
-                                                ((DeviceUpdater.Model.Device.SwipeReaderDevice)dev).TryVcom = tryVcom;
+                                                ((SwipeReaderDevice)dev).TryVcom = tryVcom;
                                             }
                                         }
                                         if (dev.Connect())
@@ -1268,7 +1268,7 @@ namespace DeviceUpdater.Controller
                                             Device.LicenseSetProgressChanged
                                                  += Device_LicenseSetProgressChanged;
                                         }
-                                        if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                        if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                         {
                                             if (tryVcom)
                                             {
@@ -1297,11 +1297,11 @@ namespace DeviceUpdater.Controller
                         break;
                     case ConnectMethods.SpecificDeviceType:
                         {
-                            devType = (DeviceUpdater.Model.Device.CalrefenDeviceTypes)((object[])e.Argument)[1];
+                            devType = (CalrefenDeviceTypes)((object[])e.Argument)[1];
 
                             try
                             {
-                                dev = DeviceUpdater.Model.Device.CalrefenDevice.Create(devType);
+                                dev = CalrefenDevice.Create(devType);
                             }
                             catch (Exception exCreate)
                             {
@@ -1312,11 +1312,11 @@ namespace DeviceUpdater.Controller
                             if (dev != null)
                             {
                                 _log.Debug("Try to connect to " + dev.GetType());
-                                if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                 {
                                     if (tryVcom)
                                     {
-                                        ((DeviceUpdater.Model.Device.SwipeReaderDevice)dev).TryVcom = tryVcom;
+                                        ((SwipeReaderDevice)dev).TryVcom = tryVcom;
                                     }
                                 }
                                 if (dev.Connect())
@@ -1333,7 +1333,7 @@ namespace DeviceUpdater.Controller
                                     Device.RfidConfigUpdateProgressChanged += Device_RfidConfigUpdateProgressChanged;
                                     Device.LicenseSetProgressChanged += Device_LicenseSetProgressChanged;
                                 }
-                                if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                 {
                                     if (tryVcom)
                                     {
@@ -1351,9 +1351,9 @@ namespace DeviceUpdater.Controller
                     case ConnectMethods.ExcludingDeviceTypes:
                         {
                             found = false;
-                            exTypes = (DeviceUpdater.Model.Device.CalrefenDeviceTypes[])((object[])e.Argument)[1];
+                            exTypes = (CalrefenDeviceTypes[])((object[])e.Argument)[1];
 
-                            foreach (DeviceUpdater.Model.Device.CalrefenDeviceTypes devTypeFor in Enum.GetValues(typeof(DeviceUpdater.Model.Device.CalrefenDeviceTypes)))
+                            foreach (CalrefenDeviceTypes devTypeFor in Enum.GetValues(typeof(CalrefenDeviceTypes)))
                             {
                                 try
                                 {
@@ -1361,7 +1361,7 @@ namespace DeviceUpdater.Controller
                                     // A type is skipped when it appears anywhere in the exclude
                                     // list. Duplicates in the list do no harm, and an empty list
                                     // tries every type.
-                                    foreach (DeviceUpdater.Model.Device.CalrefenDeviceTypes exType in exTypes)
+                                    foreach (CalrefenDeviceTypes exType in exTypes)
                                     {
                                         if (exType == devTypeFor)
                                         {
@@ -1373,7 +1373,7 @@ namespace DeviceUpdater.Controller
                                     {
                                         try
                                         {
-                                            dev = DeviceUpdater.Model.Device.CalrefenDevice.Create(devTypeFor);
+                                            dev = CalrefenDevice.Create(devTypeFor);
                                         }
                                         catch (Exception exCreate)
                                         {
@@ -1384,11 +1384,11 @@ namespace DeviceUpdater.Controller
                                         if (dev != null)
                                         {
                                             _log.Debug("Try to connect to " + dev.GetType());
-                                            if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                            if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                             {
                                                 if (tryVcom)
                                                 {
-                                                    ((DeviceUpdater.Model.Device.SwipeReaderDevice)dev).TryVcom = tryVcom;
+                                                    ((SwipeReaderDevice)dev).TryVcom = tryVcom;
                                                 }
                                             }
                                             if (dev.Connect())
@@ -1415,7 +1415,7 @@ namespace DeviceUpdater.Controller
                                                 Device.LicenseSetProgressChanged
                                                      += Device_LicenseSetProgressChanged;
                                             }
-                                            if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                            if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                             {
                                                 if (tryVcom)
                                                 {
@@ -1500,9 +1500,9 @@ namespace DeviceUpdater.Controller
             _asyncWorker.DoWork -= AsyncScanAndConnect;
             _asyncWorker.RunWorkerCompleted -= AsyncWorker_RunWorkerCompleted;
             _asyncWorker.Dispose();
-            lock (DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex)
+            lock (Sync.ScanAndConnectFinishMutex)
             {
-                Monitor.Pulse(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex);
+                Monitor.Pulse(Sync.ScanAndConnectFinishMutex);
             }
         }
 
@@ -1513,7 +1513,7 @@ namespace DeviceUpdater.Controller
         /// connected.
         /// </summary>
         private void Device_BootloaderUpdateFinished(object sender,
-                                                                                       DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                                       UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1533,7 +1533,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_BootloaderUpdateProgressChanged(object sender,
-                                                                                              DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+                                                                                              UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1552,7 +1552,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_ConfigUpdateFinished(object sender,
-                                                                          DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                          UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1572,7 +1572,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_ConfigUpdateProgressChanged(object sender,
-                                                                                     DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+                                                                                     UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1591,7 +1591,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_FirmwareUpdateFinished(object sender,
-                                                                            DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                            UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1611,7 +1611,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_FirmwareUpdateProgressChanged(object sender,
-                                                                                       DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+                                                                                       UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1630,7 +1630,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_LicenseSetFinished(object sender,
-                                                                        DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                        UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1648,7 +1648,7 @@ namespace DeviceUpdater.Controller
             }
         }
 
-        private void Device_LicenseSetProgressChanged(object sender, DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+        private void Device_LicenseSetProgressChanged(object sender, UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1667,7 +1667,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_RfidConfigUpdateFinished(object sender,
-                                                                              DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                              UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1686,7 +1686,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_RfidConfigUpdateProgressChanged(object sender,
-                                                                                         DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+                                                                                         UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1827,9 +1827,9 @@ namespace DeviceUpdater.Controller
                         // The per-run state must be reset before the timer starts. The
                         // excluded-types list is what lets DupConnect move on to the next attached
                         // reader after one has finished.
-                        _currentDupDeviceType = DeviceUpdater.Model.Device.CalrefenDeviceTypes.Unknown;
+                        _currentDupDeviceType = CalrefenDeviceTypes.Unknown;
                         _processedDupDeviceTypes
-                             = new List<DeviceUpdater.Model.Device.CalrefenDeviceTypes>();
+                             = new List<CalrefenDeviceTypes>();
                         DeviceUpdatePackageHandlingProgress = true;
                         AsyncDupHandlingErrorMessage = "";
                         MainForm.SetStatusInfo("Processing device update package...");
@@ -1904,11 +1904,11 @@ namespace DeviceUpdater.Controller
             // AsyncWorker_RunWorkerCompleted can only take the lock and pulse once this thread is
             // waiting, so the completion signal cannot be missed. If no pulse comes within 40 s,
             // the wait times out and the Device check below decides the outcome.
-            lock (DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex)
+            lock (Sync.ScanAndConnectFinishMutex)
             {
                 timeout = 40000;
                 ScanAndConnect(_processedDupDeviceTypes.ToArray());
-                Monitor.Wait(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex, timeout);
+                Monitor.Wait(Sync.ScanAndConnectFinishMutex, timeout);
             }
             if (Device != null && Device.Connected)
             {
@@ -1974,7 +1974,7 @@ namespace DeviceUpdater.Controller
                     _log.Error("Update Timeout Expired (" + timeout + "ms)");
                     _dupHandlingErrorMessage = "Update timeout expired";
                     _dupHandlingErrorTitle = "Device udpate failed";
-                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                     break;
                 }
@@ -2002,7 +2002,7 @@ namespace DeviceUpdater.Controller
             DeviceUpdatePackageHandlingProgress = false;
             _log.Error("DeviceUpdaterPackageHandlingError: " + _dupHandlingErrorMessage);
             _deviceUpdatePackageHandler.AddUpdateLogLine("Error: " + _dupHandlingErrorMessage);
-            GuiMessage(_dupHandlingErrorMessage, _dupHandlingErrorTitle, System.Windows.Forms.MessageBoxButtons.OK, _dupHandlingErrorIcon);
+            GuiMessage(_dupHandlingErrorMessage, _dupHandlingErrorTitle, MessageBoxButtons.OK, _dupHandlingErrorIcon);
             // The device is disconnected but not disposed, so Device still refers to it
             // afterwards.
             if (Device != null && Device.Connected)
@@ -2022,7 +2022,7 @@ namespace DeviceUpdater.Controller
                 if (UpdatePackageFinished != null)
                 {
                     UpdatePackageFinished(this,
-                                          new DeviceUpdater.Model.Device.UpdateFinishedEventArgs(false,
+                                          new UpdateFinishedEventArgs(false,
                                                                                                  _dupHandlingErrorTitle));
                 }
                 _deviceUpdatePackageHandler.FinalizeUpdateLogFile();
@@ -2071,7 +2071,7 @@ namespace DeviceUpdater.Controller
                 if (UpdatePackageFinished != null)
                 {
                     UpdatePackageFinished(this,
-                                          new DeviceUpdater.Model.Device.UpdateFinishedEventArgs(true));
+                                          new UpdateFinishedEventArgs(true));
                 }
                 _deviceUpdatePackageHandler.FinalizeUpdateLogFile();
             }
@@ -2084,7 +2084,7 @@ namespace DeviceUpdater.Controller
             // In Normal mode this message comes after UpdatePackageFinished has been raised.
             // GuiMessage shows nothing in the other modes.
             GuiMessage("Device update package execution finished!",
-            "Device update package execution", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+            "Device update package execution", MessageBoxButtons.OK, MessageBoxIcon.Information);
             // The flag is cleared last, after the blocking message box has closed. The timer was
             // stopped at the start of this tick, so it will not restart.
             DeviceUpdatePackageHandlingProgress = false;
@@ -2117,11 +2117,11 @@ namespace DeviceUpdater.Controller
             {
                 // The same lock-then-wait pattern as in DupConnect, so the completion pulse from
                 // the worker is not lost.
-                lock (DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex)
+                lock (Sync.ScanAndConnectFinishMutex)
                 {
                     timeout = 60000;
                     ScanAndConnect(_currentDupDeviceType);
-                    Monitor.Wait(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex, timeout);
+                    Monitor.Wait(Sync.ScanAndConnectFinishMutex, timeout);
                     if (Device != null && Device.Connected)
                     {
                         _log.Debug("Reconnect successful after " + i + " trys");
@@ -2266,7 +2266,7 @@ namespace DeviceUpdater.Controller
                                         _dupExitCode = DupReturnCodes.DUP_ERROR_FIRMWARE;
                                         _dupHandlingErrorMessage = "Firmware update failed";
                                         _dupHandlingErrorTitle = "Device udpate failed";
-                                        _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                        _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                     }
                                 }
@@ -2305,7 +2305,7 @@ namespace DeviceUpdater.Controller
                                     _dupExitCode = DupReturnCodes.DUP_ERROR_CONFIG;
                                     _dupHandlingErrorMessage = "Config update failed";
                                     _dupHandlingErrorTitle = "Device udpate failed";
-                                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 }
                                 break;
@@ -2338,7 +2338,7 @@ namespace DeviceUpdater.Controller
                                     _dupExitCode = DupReturnCodes.DUP_ERROR_DISPLAY_FONT;
                                     _dupHandlingErrorMessage = "Seting display font failed";
                                     _dupHandlingErrorTitle = "Device udpate failed";
-                                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 }
                                 break;
@@ -2372,7 +2372,7 @@ namespace DeviceUpdater.Controller
                                     _dupExitCode = DupReturnCodes.DUP_ERROR_DISPLAY_IMAGE;
                                     _dupHandlingErrorMessage = "Seting display image failed";
                                     _dupHandlingErrorTitle = "Device udpate failed";
-                                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 }
                                 break;
@@ -2400,7 +2400,7 @@ namespace DeviceUpdater.Controller
                                         _dupExitCode = DupReturnCodes.DUP_ERROR_RFID_CONFIG;
                                         _dupHandlingErrorMessage = "RFID config update failed";
                                         _dupHandlingErrorTitle = "Device udpate failed";
-                                        _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                        _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                     }
                                 }
@@ -2411,7 +2411,7 @@ namespace DeviceUpdater.Controller
                                         _dupExitCode = DupReturnCodes.DUP_ERROR_NO_RFID;
                                         _dupHandlingErrorMessage = "No RFID reader found";
                                         _dupHandlingErrorTitle = "RFID reader required";
-                                        _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                        _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                     }
                                     else
@@ -2480,7 +2480,7 @@ namespace DeviceUpdater.Controller
                                         _dupExitCode = DupReturnCodes.DUP_ERROR_LICENSE;
                                         _dupHandlingErrorMessage = "Seting license failed";
                                         _dupHandlingErrorTitle = "Device udpate failed";
-                                        _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                        _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                     }
                                 }
@@ -2504,7 +2504,7 @@ namespace DeviceUpdater.Controller
                                  "Update element could not be determined! Error in .dup file");
                                 _dupHandlingErrorMessage = "Update element could not be determined (ElementNumber = " + _dupUpdateIndex + ")";
                                 _dupHandlingErrorTitle = "Device udpate failed";
-                                _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                 _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 break;
                         } // Switch (nextStep)
@@ -2554,7 +2554,7 @@ namespace DeviceUpdater.Controller
                 {
                     _dupHandlingErrorMessage = AsyncDupHandlingErrorMessage;
                     _dupHandlingErrorTitle = "Device update failed";
-                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                 }
                 switch (_nextDupHandlingStep)
@@ -2588,7 +2588,7 @@ namespace DeviceUpdater.Controller
                 if (UpdatePackageFinished != null)
                 {
                     UpdatePackageFinished(this,
-                                          new DeviceUpdater.Model.Device.UpdateFinishedEventArgs(false));
+                                          new UpdateFinishedEventArgs(false));
                 }
             }
             // The timer restarts only while handling is in progress. DupError and DupFinish clear
