@@ -541,10 +541,10 @@ namespace DeviceUpdater.Controller
                                 // leading zeros. For example, a VID of 0x1A gives "0x001A".
                                 string vid = "0x" + string.Format("{0:X}", Device.Vid).PadLeft(4, '0');
                                 string pid = "0x" + string.Format("{0:X}", Device.Pid).PadLeft(4, '0');
-                                string fwv = Device.FirmwareMajorHex + "." + Device.FirmwareMinorHex;
-                                string dt = new UpdateValidator().GetDeviceTypeName(vid, pid, fwv);
-                                sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ";" + dt + ";"
-                                             + vid + ";" + pid + ";" + Device.SerialNo + ";" + fwv + ";"
+                                string firmwareVersion = Device.FirmwareMajorHex + "." + Device.FirmwareMinorHex;
+                                string deviceTypeName = new UpdateValidator().GetDeviceTypeName(vid, pid, firmwareVersion);
+                                sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ";" + deviceTypeName + ";"
+                                             + vid + ";" + pid + ";" + Device.SerialNo + ";" + firmwareVersion + ";"
                                              + Device.FirmwareCompileDateTime + ";" + Device.ProdId
                                              + ";");
                                 // Each reader is disconnected and disposed before the next scan,
@@ -621,15 +621,15 @@ namespace DeviceUpdater.Controller
             }
             try
             {
-                var tmpDev = new SwipeReaderDevice
+                var swipeReader = new SwipeReaderDevice
                 {
                     TryVcom = false
                 };
-                if (tmpDev.Connect())
+                if (swipeReader.Connect())
                 {
-                    tmpDev.Disconnect();
+                    swipeReader.Disconnect();
                 }
-                tmpDev = null;
+                swipeReader = null;
             }
             catch (Exception ex)
             {
@@ -1203,7 +1203,7 @@ namespace DeviceUpdater.Controller
             // reader attempt, whether it succeeded or not, the flag drops to false for the rest of
             // the scan.
             bool tryVcom = true;
-            ConnectMethods param1 = (ConnectMethods)((object[])e.Argument)[0];
+            ConnectMethods connectMethod = (ConnectMethods)((object[])e.Argument)[0];
             if (_log.IsDebugEnabled)
             {
                 _log.Debug(LogUtils.GetEnterLog(MethodBase.GetCurrentMethod()));
@@ -1217,7 +1217,7 @@ namespace DeviceUpdater.Controller
                 bool found;
                 CalrefenDeviceTypes[] exTypes;
 
-                switch (param1)
+                switch (connectMethod)
                 {
                     case ConnectMethods.Search:
                         {
@@ -1730,8 +1730,8 @@ namespace DeviceUpdater.Controller
                 {
                     ZipFile dupZipfile = new ZipFile(dupFileExpand);
                     _log.Debug("Extracting " + dupFileExpand + " to " + dupExtractPath);
-                    string upPackagInfoXml = "";
-                    string upPackageMetaXml = "";
+                    string packageInfoFileName = "";
+                    string defaultsConfigFileName = "";
                     foreach (ZipEntry zipEntry in dupZipfile.Entries)
                     {
                         // Every entry name is checked here before anything is deleted or
@@ -1764,13 +1764,13 @@ namespace DeviceUpdater.Controller
                         // open the extraction folder itself.
                         if (zipEntry.FileName.EndsWith("UpdatePackageInfo.txt"))
                         {
-                            upPackagInfoXml = zipEntry.FileName;
+                            packageInfoFileName = zipEntry.FileName;
                         }
                         else
                         {
                             if (zipEntry.FileName.EndsWith("defaults_config.xml"))
                             {
-                                upPackageMetaXml = zipEntry.FileName;
+                                defaultsConfigFileName = zipEntry.FileName;
                             }
                         }
                     }
@@ -1780,11 +1780,11 @@ namespace DeviceUpdater.Controller
                     dupZipfile.ExtractAll(dupExtractPath + "\\");
                     dupZipfile.Dispose();
                     StreamReader sr = new StreamReader(dupExtractPath
-                                                       + "\\" + upPackagInfoXml);
-                    _log.Info("Loading file: " + dupExtractPath + "\\" + upPackageMetaXml);
+                                                       + "\\" + packageInfoFileName);
+                    _log.Info("Loading file: " + dupExtractPath + "\\" + defaultsConfigFileName);
                     _deviceUpdatePackageHandler
                          = new DeviceUpdatePackageHandler(
-                              new FileInfo(dupExtractPath + "\\" + upPackageMetaXml));
+                              new FileInfo(dupExtractPath + "\\" + defaultsConfigFileName));
                     ExecutionMode = _deviceUpdatePackageHandler.ExecMode;
                     _deviceUpdatePackageHandler.CreateUpdateLogFile("DUP_"
                                                                     + DateTime.Now.ToString(
