@@ -629,7 +629,6 @@ namespace DeviceUpdater.Controller
                 {
                     swipeReader.Disconnect();
                 }
-                swipeReader = null;
             }
             catch (Exception ex)
             {
@@ -680,17 +679,17 @@ namespace DeviceUpdater.Controller
 
         public void Initialize(string[] StartArgs)
         {
-            if (StartArgs.Length > 0 && StartArgs[0].ToString().EndsWith(".dup"))
+            if (StartArgs.Length > 0 && StartArgs[0].EndsWith(".dup"))
             {
                 CallMode = DeviceUpdater.CallMode.Dup;
-                ExecDup(StartArgs[0].ToString());
+                ExecDup(StartArgs[0]);
             }
             else
             {
-                if (StartArgs.Length > 1 && StartArgs[0].ToString() == "/dump")
+                if (StartArgs.Length > 1 && StartArgs[0] == "/dump")
                 {
                     CallMode = DeviceUpdater.CallMode.Dump;
-                    DumpDevices(StartArgs[1].ToString());
+                    DumpDevices(StartArgs[1]);
                 }
                 else
                 {
@@ -1726,7 +1725,7 @@ namespace DeviceUpdater.Controller
                                      + "\\DeviceUpdater\\DUP";
             try
             {
-                if (File.Exists((dupFileExpand))) // Check if DUP file exists
+                if (File.Exists(dupFileExpand)) // Check if DUP file exists
                 {
                     ZipFile dupZipfile = new ZipFile(dupFileExpand);
                     _log.Debug("Extracting " + dupFileExpand + " to " + dupExtractPath);
