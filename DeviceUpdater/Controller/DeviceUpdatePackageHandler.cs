@@ -236,7 +236,7 @@ namespace DeviceUpdater.Controller
                                         {
                                             // Only the first firmware item is taken, and the same
                                             // holds for configuration and display font.
-                                            deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepFirmware)item));
+                                            deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                             break;
                                         }
                                     }
@@ -244,7 +244,7 @@ namespace DeviceUpdater.Controller
                                     {
                                         if (typeof(DeviceUpdateStepConfiguration).IsAssignableFrom(item.GetType()))
                                         {
-                                            deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepConfiguration)item));
+                                            deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                             break;
                                         }
                                     }
@@ -257,7 +257,7 @@ namespace DeviceUpdater.Controller
                                     {
                                         if (typeof(DeviceUpdateStepConfiguration).IsAssignableFrom(item.GetType()))
                                         {
-                                            deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepConfiguration)item));
+                                            deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                             break;
                                         }
                                     }
@@ -265,7 +265,7 @@ namespace DeviceUpdater.Controller
                                     {
                                         if (typeof(DeviceUpdateStepFirmware).IsAssignableFrom(item.GetType()))
                                         {
-                                            deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepFirmware)item));
+                                            deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                             break;
                                         }
                                     }
@@ -276,7 +276,7 @@ namespace DeviceUpdater.Controller
                             {
                                 if (typeof(DeviceUpdateStepDisplayFont).IsAssignableFrom(item.GetType()))
                                 {
-                                    deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepDisplayFont)item));
+                                    deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                     break;
                                 }
                             }
@@ -285,7 +285,7 @@ namespace DeviceUpdater.Controller
                             {
                                 if (typeof(DeviceUpdateStepDisplayImage).IsAssignableFrom(item.GetType()))
                                 {
-                                    deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepDisplayImage)item));
+                                    deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                 }
                             }
 
@@ -293,7 +293,7 @@ namespace DeviceUpdater.Controller
                             {
                                 if (typeof(DeviceUpdateStepLicense).IsAssignableFrom(item.GetType()))
                                 {
-                                    deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepLicense)item));
+                                    deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                 }
                             }
                         }
@@ -307,12 +307,12 @@ namespace DeviceUpdater.Controller
                             }
 
                             // sort for "Order"
-                            bool hasChanged;
+                            bool sorted;
                             // Bubble sort, so steps with equal Order keep their order from the
-                            // package; hasChanged is true once a full pass makes no swap.
+                            // package; sorted is true once a full pass makes no swap.
                             do
                             {
-                                hasChanged = true;
+                                sorted = true;
 
                                 for (int i = 0; i < deviceUpdateSteps.Count - 1; i++)
                                 {
@@ -322,11 +322,11 @@ namespace DeviceUpdater.Controller
                                         deviceUpdateSteps[i] = deviceUpdateSteps[i + 1];
                                         deviceUpdateSteps[i + 1] = tmp;
 
-                                        hasChanged = false;
+                                        sorted = false;
                                     }
                                 }
                             }
-                            while (!hasChanged);
+                            while (!sorted);
                         }
 
                         break;
