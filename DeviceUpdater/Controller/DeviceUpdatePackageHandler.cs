@@ -96,8 +96,6 @@ namespace DeviceUpdater.Controller
 
         public static object ConvertXmlToObject(string XmlString, Type ObjectType)
         {
-            object ret = null;
-
             UTF8Encoding encoding = new UTF8Encoding();
             MemoryStream memoryStream = new MemoryStream(encoding.GetBytes(XmlString));
 
@@ -114,9 +112,7 @@ namespace DeviceUpdater.Controller
             xs.UnknownElement += new System.Xml.Serialization.XmlElementEventHandler(xs_UnknownElement);
             xs.UnknownNode += new System.Xml.Serialization.XmlNodeEventHandler(xs_UnknownNode);
 
-            ret = xs.Deserialize(xmlTextWriter.BaseStream);
-
-            return ret;
+            return xs.Deserialize(xmlTextWriter.BaseStream);
         }
 
         public void AddUpdateLogLine(string Line)
