@@ -168,7 +168,7 @@ namespace DeviceUpdater.Tests
             TestHost.Attach(Swipe);
             TestHost.Keep(Swipe, "mode", "vendor");
 
-            Controller.ForceSwipeReaderDevicesReplapseToVComMode();
+            Controller.ForceSwipeReaderDevicesRelapseToVComMode();
 
             Assert.Equal("vcom", Mode);
             Assert.False(ApiIntf.IsDeviceOpen());
@@ -180,7 +180,7 @@ namespace DeviceUpdater.Tests
         {
             TestHost.Attach(Swipe);
 
-            Controller.ForceSwipeReaderDevicesReplapseToVComMode();
+            Controller.ForceSwipeReaderDevicesRelapseToVComMode();
 
             Assert.False(File.Exists(TestHost.Kept(Swipe, "mode")));
             Assert.False(ApiIntf.IsDeviceOpen());

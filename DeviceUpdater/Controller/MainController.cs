@@ -613,7 +613,7 @@ namespace DeviceUpdater.Controller
         /// Opens a swipe reader once without trying VCOM and closes it again. Both DupError and
         /// DupFinish call this so that the reader ends the run in VCOM mode.
         /// </summary>
-        public void ForceSwipeReaderDevicesReplapseToVComMode()
+        public void ForceSwipeReaderDevicesRelapseToVComMode()
         {
             if (_log.IsDebugEnabled)
             {
@@ -2014,7 +2014,7 @@ namespace DeviceUpdater.Controller
             }
             _deviceUpdatePackageHandler.AddUpdateLogLine(
              "Force SwipeReader devices to relapse to VCOM mode");
-            ForceSwipeReaderDevicesReplapseToVComMode();
+            ForceSwipeReaderDevicesRelapseToVComMode();
             if (_deviceUpdatePackageHandler.ExecMode != ExecModes.Silent
                 && _deviceUpdatePackageHandler.ExecMode != ExecModes.Unattended)
             {
@@ -2063,7 +2063,7 @@ namespace DeviceUpdater.Controller
             }
             _deviceUpdatePackageHandler.AddUpdateLogLine(
              "Force SwipeReader devices to relapse to VCOM mode");
-            ForceSwipeReaderDevicesReplapseToVComMode();
+            ForceSwipeReaderDevicesRelapseToVComMode();
             if (_deviceUpdatePackageHandler.ExecMode != ExecModes.Silent
                 && _deviceUpdatePackageHandler.ExecMode != ExecModes.Unattended)
             {
