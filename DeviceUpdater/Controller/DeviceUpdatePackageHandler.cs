@@ -96,8 +96,6 @@ namespace DeviceUpdater.Controller
 
         public static object ConvertXmlToObject(string XmlString, Type ObjectType)
         {
-            object ret = null;
-
             UTF8Encoding encoding = new UTF8Encoding();
             MemoryStream memoryStream = new MemoryStream(encoding.GetBytes(XmlString));
 
@@ -114,9 +112,7 @@ namespace DeviceUpdater.Controller
             xs.UnknownElement += new System.Xml.Serialization.XmlElementEventHandler(xs_UnknownElement);
             xs.UnknownNode += new System.Xml.Serialization.XmlNodeEventHandler(xs_UnknownNode);
 
-            ret = xs.Deserialize(xmlTextWriter.BaseStream);
-
-            return ret;
+            return xs.Deserialize(xmlTextWriter.BaseStream);
         }
 
         public void AddUpdateLogLine(string Line)
@@ -236,7 +232,7 @@ namespace DeviceUpdater.Controller
                                         {
                                             // Only the first firmware item is taken, and the same
                                             // holds for configuration and display font.
-                                            deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepFirmware)item));
+                                            deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                             break;
                                         }
                                     }
@@ -244,7 +240,7 @@ namespace DeviceUpdater.Controller
                                     {
                                         if (typeof(DeviceUpdateStepConfiguration).IsAssignableFrom(item.GetType()))
                                         {
-                                            deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepConfiguration)item));
+                                            deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                             break;
                                         }
                                     }
@@ -257,7 +253,7 @@ namespace DeviceUpdater.Controller
                                     {
                                         if (typeof(DeviceUpdateStepConfiguration).IsAssignableFrom(item.GetType()))
                                         {
-                                            deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepConfiguration)item));
+                                            deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                             break;
                                         }
                                     }
@@ -265,7 +261,7 @@ namespace DeviceUpdater.Controller
                                     {
                                         if (typeof(DeviceUpdateStepFirmware).IsAssignableFrom(item.GetType()))
                                         {
-                                            deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepFirmware)item));
+                                            deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                             break;
                                         }
                                     }
@@ -276,7 +272,7 @@ namespace DeviceUpdater.Controller
                             {
                                 if (typeof(DeviceUpdateStepDisplayFont).IsAssignableFrom(item.GetType()))
                                 {
-                                    deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepDisplayFont)item));
+                                    deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                     break;
                                 }
                             }
@@ -285,7 +281,7 @@ namespace DeviceUpdater.Controller
                             {
                                 if (typeof(DeviceUpdateStepDisplayImage).IsAssignableFrom(item.GetType()))
                                 {
-                                    deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepDisplayImage)item));
+                                    deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                 }
                             }
 
@@ -293,7 +289,7 @@ namespace DeviceUpdater.Controller
                             {
                                 if (typeof(DeviceUpdateStepLicense).IsAssignableFrom(item.GetType()))
                                 {
-                                    deviceUpdateSteps.Add((DeviceUpdateStep)((DeviceUpdateStepLicense)item));
+                                    deviceUpdateSteps.Add((DeviceUpdateStep)item);
                                 }
                             }
                         }
@@ -307,12 +303,12 @@ namespace DeviceUpdater.Controller
                             }
 
                             // sort for "Order"
-                            bool hasChanged;
+                            bool sorted;
                             // Bubble sort, so steps with equal Order keep their order from the
-                            // package; hasChanged is true once a full pass makes no swap.
+                            // package; sorted is true once a full pass makes no swap.
                             do
                             {
-                                hasChanged = true;
+                                sorted = true;
 
                                 for (int i = 0; i < deviceUpdateSteps.Count - 1; i++)
                                 {
@@ -322,11 +318,11 @@ namespace DeviceUpdater.Controller
                                         deviceUpdateSteps[i] = deviceUpdateSteps[i + 1];
                                         deviceUpdateSteps[i + 1] = tmp;
 
-                                        hasChanged = false;
+                                        sorted = false;
                                     }
                                 }
                             }
-                            while (!hasChanged);
+                            while (!sorted);
                         }
 
                         break;

@@ -50,7 +50,7 @@ namespace DeviceUpdater.Controller
 
         private readonly System.Timers.Timer _reconnectTimer;
 
-        private DeviceUpdater.Model.Device.CalrefenDeviceTypes _currentDupDeviceType;
+        private CalrefenDeviceTypes _currentDupDeviceType;
 
         private string _asyncDupHandlingErrorMessage = "";
 
@@ -79,7 +79,7 @@ namespace DeviceUpdater.Controller
         /// Device types already handled in this package run. They are passed as exclusions to each
         /// scan so that readers are updated one after another.
         /// </summary>
-        private List<DeviceUpdater.Model.Device.CalrefenDeviceTypes> _processedDupDeviceTypes;
+        private List<CalrefenDeviceTypes> _processedDupDeviceTypes;
 
         private bool _deviceUpdatePackageHandlingProgress;
 
@@ -89,46 +89,46 @@ namespace DeviceUpdater.Controller
         /// </summary>
         internal Hashtable _rfidConfigTable = new Hashtable();
 
-        private MessageBoxIcon _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+        private MessageBoxIcon _dupHandlingErrorIcon = MessageBoxIcon.Hand;
 
         private string _dupHandlingErrorMessage = "";
 
         private string _dupHandlingErrorTitle = "";
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             BootloaderUpdateFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             BootloaderUpdateProgressChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             ConfigUpdateFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             ConfigUpdateProgressChanged;
 
         public event EventHandler<DeviceConnectionEventArgs>
             DeviceConnectionChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             FirmwareUpdateFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             FirmwareUpdateProgressChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             LicenseSetFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             LicenseSetProgressChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             RfidConfigUpdateFinished;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs>
+        public event EventHandler<UpdateProgressChangedEventArgs>
             RfidConfigUpdateProgressChanged;
 
-        public event EventHandler<DeviceUpdater.Model.Device.UpdateFinishedEventArgs>
+        public event EventHandler<UpdateFinishedEventArgs>
             UpdatePackageFinished;
 
         public static CallMode CallMode
@@ -202,7 +202,7 @@ namespace DeviceUpdater.Controller
             }
         }
 
-        public DeviceUpdater.Model.Device.CalrefenDevice
+        public CalrefenDevice
             Device { get; private set; }
 
         public bool DeviceUpdatePackageHandlingProgress
@@ -260,16 +260,16 @@ namespace DeviceUpdater.Controller
             if (Environment.OSVersion.Version.Major > 5)
             {
                 TORMEREXLib.Initialize();
-                Calrefen.TORMEREX.TORMEREXDeviceManager.DeviceFilter = @"^(BGR|SR|ID1|PENTA)\";
+                TORMEREXDeviceManager.DeviceFilter = @"^(BGR|SR|ID1|PENTA)\";
                 DDevApiDevice._apiName = "CalrefenDeviceApi";
                 DDevApiDevice._apiVersionMajor
-                     = Calrefen.TORMEREX.TORMEREXLib.ApiVersion.Substring(0,
-                                                             Calrefen.TORMEREX.TORMEREXLib.ApiVersion.IndexOf("."));
+                     = TORMEREXLib.ApiVersion.Substring(0,
+                                                             TORMEREXLib.ApiVersion.IndexOf("."));
                 DDevApiDevice._apiVersionMinor
-                     = Calrefen.TORMEREX.TORMEREXLib.ApiVersion.Substring(Calrefen.TORMEREX.TORMEREXLib.ApiVersion.IndexOf(".")
+                     = TORMEREXLib.ApiVersion.Substring(TORMEREXLib.ApiVersion.IndexOf(".")
                                                              + 1);
-                DDevApiDevice._apiCompileTimestamp = Calrefen.TORMEREX.TORMEREXLib.ApiCompileDate + " "
-                                                     + Calrefen.TORMEREX.TORMEREXLib.ApiCompileTime;
+                DDevApiDevice._apiCompileTimestamp = TORMEREXLib.ApiCompileDate + " "
+                                                     + TORMEREXLib.ApiCompileTime;
             }
             else
             {
@@ -279,7 +279,7 @@ namespace DeviceUpdater.Controller
             // Each non-empty CRLF-separated line is "key;value". A line without a semicolon throws
             // IndexOutOfRange, and a repeated key throws from Hashtable.Add, so either one stops
             // the constructor.
-            String[] rfidConfigTableSource = DeviceUpdater.Properties.Resources.RfidConfig.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            String[] rfidConfigTableSource = Resources.RfidConfig.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
             String[] tableEntry;
             foreach (String tableLine in rfidConfigTableSource)
             {
@@ -497,8 +497,8 @@ namespace DeviceUpdater.Controller
                 _log.Info("Dump started.");
                 FileStream fs = null;
                 StreamWriter sw = null;
-                List<DeviceUpdater.Model.Device.CalrefenDeviceTypes> exTypes
-                         = new List<DeviceUpdater.Model.Device.CalrefenDeviceTypes>();
+                List<CalrefenDeviceTypes> exTypes
+                         = new List<CalrefenDeviceTypes>();
                 // The default stays at DumpError unless the loop completes. A file or folder that
                 // cannot be created gives DumpErrorFile instead.
                 DumpExitCode = DumpReturnCodes.DumpError;
@@ -529,10 +529,10 @@ namespace DeviceUpdater.Controller
                             // ScanAndConnect is called while holding the lock, and Monitor.Wait
                             // releases it. This lets the worker's completion pulse reach this
                             // thread instead of being lost.
-                            lock (DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex)
+                            lock (Sync.ScanAndConnectFinishMutex)
                             {
                                 ScanAndConnect(exTypes.ToArray());
-                                Monitor.Wait(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex,
+                                Monitor.Wait(Sync.ScanAndConnectFinishMutex,
                                              timeout);
                             }
                             if (Device != null && Device.Connected)
@@ -541,10 +541,10 @@ namespace DeviceUpdater.Controller
                                 // leading zeros. For example, a VID of 0x1A gives "0x001A".
                                 string vid = "0x" + string.Format("{0:X}", Device.Vid).PadLeft(4, '0');
                                 string pid = "0x" + string.Format("{0:X}", Device.Pid).PadLeft(4, '0');
-                                string fwv = Device.FirmwareMajorHex + "." + Device.FirmwareMinorHex;
-                                string dt = new UpdateValidator().GetDeviceTypeName(vid, pid, fwv);
-                                sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ";" + dt + ";"
-                                             + vid + ";" + pid + ";" + Device.SerialNo + ";" + fwv + ";"
+                                string firmwareVersion = Device.FirmwareMajorHex + "." + Device.FirmwareMinorHex;
+                                string deviceTypeName = new UpdateValidator().GetDeviceTypeName(vid, pid, firmwareVersion);
+                                sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + ";" + deviceTypeName + ";"
+                                             + vid + ";" + pid + ";" + Device.SerialNo + ";" + firmwareVersion + ";"
                                              + Device.FirmwareCompileDateTime + ";" + Device.ProdId
                                              + ";");
                                 // Each reader is disconnected and disposed before the next scan,
@@ -581,7 +581,7 @@ namespace DeviceUpdater.Controller
                     // with the lines written so far in its file.
                     if (sw != null)
                         sw.Close();
-                    System.Windows.Forms.Application.Exit();
+                    Application.Exit();
                 }
             })
             {
@@ -613,7 +613,7 @@ namespace DeviceUpdater.Controller
         /// Opens a swipe reader once without trying VCOM and closes it again. Both DupError and
         /// DupFinish call this so that the reader ends the run in VCOM mode.
         /// </summary>
-        public void ForceSwipeReaderDevicesReplapseToVComMode()
+        public void ForceSwipeReaderDevicesRelapseToVComMode()
         {
             if (_log.IsDebugEnabled)
             {
@@ -621,15 +621,14 @@ namespace DeviceUpdater.Controller
             }
             try
             {
-                var tmpDev = new SwipeReaderDevice
+                var swipeReader = new SwipeReaderDevice
                 {
                     TryVcom = false
                 };
-                if (tmpDev.Connect())
+                if (swipeReader.Connect())
                 {
-                    tmpDev.Disconnect();
+                    swipeReader.Disconnect();
                 }
-                tmpDev = null;
             }
             catch (Exception ex)
             {
@@ -665,12 +664,12 @@ namespace DeviceUpdater.Controller
         public DialogResult GuiMessage(string MessageText, string MessageTitle,
                                                                      MessageBoxButtons MessageButtons, MessageBoxIcon MessageIcon)
         {
-            DialogResult messageResult = System.Windows.Forms.DialogResult.None;
+            DialogResult messageResult = DialogResult.None;
             if (_mainController.ExecutionMode == ExecModes.Normal)
             {
                 MainForm.UIThread(() =>
                 {
-                    messageResult = System.Windows.Forms.MessageBox.Show(MainForm, MessageText,
+                    messageResult = MessageBox.Show(MainForm, MessageText,
                                                                           MessageTitle, MessageButtons, MessageIcon);
                     return;
                 });
@@ -680,17 +679,17 @@ namespace DeviceUpdater.Controller
 
         public void Initialize(string[] StartArgs)
         {
-            if (StartArgs.Length > 0 && StartArgs[0].ToString().EndsWith(".dup"))
+            if (StartArgs.Length > 0 && StartArgs[0].EndsWith(".dup"))
             {
                 CallMode = DeviceUpdater.CallMode.Dup;
-                ExecDup(StartArgs[0].ToString());
+                ExecDup(StartArgs[0]);
             }
             else
             {
-                if (StartArgs.Length > 1 && StartArgs[0].ToString() == "/dump")
+                if (StartArgs.Length > 1 && StartArgs[0] == "/dump")
                 {
                     CallMode = DeviceUpdater.CallMode.Dump;
-                    DumpDevices(StartArgs[1].ToString());
+                    DumpDevices(StartArgs[1]);
                 }
                 else
                 {
@@ -701,7 +700,7 @@ namespace DeviceUpdater.Controller
             }
         }
 
-        public void ScanAndConnect(DeviceUpdater.Model.Device.CalrefenDeviceTypes[] ExcludingDeviceTypes)
+        public void ScanAndConnect(CalrefenDeviceTypes[] ExcludingDeviceTypes)
         {
             if (_log.IsDebugEnabled)
             {
@@ -719,7 +718,7 @@ namespace DeviceUpdater.Controller
             }
         }
 
-        public void ScanAndConnect(DeviceUpdater.Model.Device.CalrefenDeviceTypes SpecificDeviceType)
+        public void ScanAndConnect(CalrefenDeviceTypes SpecificDeviceType)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1203,7 +1202,7 @@ namespace DeviceUpdater.Controller
             // reader attempt, whether it succeeded or not, the flag drops to false for the rest of
             // the scan.
             bool tryVcom = true;
-            ConnectMethods param1 = (ConnectMethods)((object[])e.Argument)[0];
+            ConnectMethods connectMethod = (ConnectMethods)((object[])e.Argument)[0];
             if (_log.IsDebugEnabled)
             {
                 _log.Debug(LogUtils.GetEnterLog(MethodBase.GetCurrentMethod()));
@@ -1212,22 +1211,22 @@ namespace DeviceUpdater.Controller
             }
             try
             {
-                DeviceUpdater.Model.Device.CalrefenDevice dev = null;
-                DeviceUpdater.Model.Device.CalrefenDeviceTypes devType;
+                CalrefenDevice dev = null;
+                CalrefenDeviceTypes devType;
                 bool found;
-                DeviceUpdater.Model.Device.CalrefenDeviceTypes[] exTypes;
+                CalrefenDeviceTypes[] exTypes;
 
-                switch (param1)
+                switch (connectMethod)
                 {
                     case ConnectMethods.Search:
                         {
-                            foreach (DeviceUpdater.Model.Device.CalrefenDeviceTypes devTypeFor in Enum.GetValues(typeof(DeviceUpdater.Model.Device.CalrefenDeviceTypes)))
+                            foreach (CalrefenDeviceTypes devTypeFor in Enum.GetValues(typeof(CalrefenDeviceTypes)))
                             {
                                 try
                                 {
                                     try
                                     {
-                                        dev = DeviceUpdater.Model.Device.CalrefenDevice.Create(devTypeFor);
+                                        dev = CalrefenDevice.Create(devTypeFor);
                                     }
                                     catch (Exception exCreate)
                                     {
@@ -1238,11 +1237,11 @@ namespace DeviceUpdater.Controller
                                     if (dev != null)
                                     {
                                         _log.Debug("Try to connect to " + dev.GetType());
-                                        if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                        if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                         {
                                             if (tryVcom)
                                             {
-                                                ((DeviceUpdater.Model.Device.SwipeReaderDevice)dev).TryVcom = tryVcom;
+                                                ((SwipeReaderDevice)dev).TryVcom = tryVcom;
                                             }
                                         }
                                         if (dev.Connect())
@@ -1268,7 +1267,7 @@ namespace DeviceUpdater.Controller
                                             Device.LicenseSetProgressChanged
                                                  += Device_LicenseSetProgressChanged;
                                         }
-                                        if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                        if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                         {
                                             if (tryVcom)
                                             {
@@ -1297,11 +1296,11 @@ namespace DeviceUpdater.Controller
                         break;
                     case ConnectMethods.SpecificDeviceType:
                         {
-                            devType = (DeviceUpdater.Model.Device.CalrefenDeviceTypes)((object[])e.Argument)[1];
+                            devType = (CalrefenDeviceTypes)((object[])e.Argument)[1];
 
                             try
                             {
-                                dev = DeviceUpdater.Model.Device.CalrefenDevice.Create(devType);
+                                dev = CalrefenDevice.Create(devType);
                             }
                             catch (Exception exCreate)
                             {
@@ -1312,11 +1311,11 @@ namespace DeviceUpdater.Controller
                             if (dev != null)
                             {
                                 _log.Debug("Try to connect to " + dev.GetType());
-                                if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                 {
                                     if (tryVcom)
                                     {
-                                        ((DeviceUpdater.Model.Device.SwipeReaderDevice)dev).TryVcom = tryVcom;
+                                        ((SwipeReaderDevice)dev).TryVcom = tryVcom;
                                     }
                                 }
                                 if (dev.Connect())
@@ -1333,7 +1332,7 @@ namespace DeviceUpdater.Controller
                                     Device.RfidConfigUpdateProgressChanged += Device_RfidConfigUpdateProgressChanged;
                                     Device.LicenseSetProgressChanged += Device_LicenseSetProgressChanged;
                                 }
-                                if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                 {
                                     if (tryVcom)
                                     {
@@ -1351,9 +1350,9 @@ namespace DeviceUpdater.Controller
                     case ConnectMethods.ExcludingDeviceTypes:
                         {
                             found = false;
-                            exTypes = (DeviceUpdater.Model.Device.CalrefenDeviceTypes[])((object[])e.Argument)[1];
+                            exTypes = (CalrefenDeviceTypes[])((object[])e.Argument)[1];
 
-                            foreach (DeviceUpdater.Model.Device.CalrefenDeviceTypes devTypeFor in Enum.GetValues(typeof(DeviceUpdater.Model.Device.CalrefenDeviceTypes)))
+                            foreach (CalrefenDeviceTypes devTypeFor in Enum.GetValues(typeof(CalrefenDeviceTypes)))
                             {
                                 try
                                 {
@@ -1361,7 +1360,7 @@ namespace DeviceUpdater.Controller
                                     // A type is skipped when it appears anywhere in the exclude
                                     // list. Duplicates in the list do no harm, and an empty list
                                     // tries every type.
-                                    foreach (DeviceUpdater.Model.Device.CalrefenDeviceTypes exType in exTypes)
+                                    foreach (CalrefenDeviceTypes exType in exTypes)
                                     {
                                         if (exType == devTypeFor)
                                         {
@@ -1373,7 +1372,7 @@ namespace DeviceUpdater.Controller
                                     {
                                         try
                                         {
-                                            dev = DeviceUpdater.Model.Device.CalrefenDevice.Create(devTypeFor);
+                                            dev = CalrefenDevice.Create(devTypeFor);
                                         }
                                         catch (Exception exCreate)
                                         {
@@ -1384,11 +1383,11 @@ namespace DeviceUpdater.Controller
                                         if (dev != null)
                                         {
                                             _log.Debug("Try to connect to " + dev.GetType());
-                                            if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                            if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                             {
                                                 if (tryVcom)
                                                 {
-                                                    ((DeviceUpdater.Model.Device.SwipeReaderDevice)dev).TryVcom = tryVcom;
+                                                    ((SwipeReaderDevice)dev).TryVcom = tryVcom;
                                                 }
                                             }
                                             if (dev.Connect())
@@ -1415,7 +1414,7 @@ namespace DeviceUpdater.Controller
                                                 Device.LicenseSetProgressChanged
                                                      += Device_LicenseSetProgressChanged;
                                             }
-                                            if (typeof(DeviceUpdater.Model.Device.SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
+                                            if (typeof(SwipeReaderDevice).IsAssignableFrom(dev.GetType()))
                                             {
                                                 if (tryVcom)
                                                 {
@@ -1500,9 +1499,9 @@ namespace DeviceUpdater.Controller
             _asyncWorker.DoWork -= AsyncScanAndConnect;
             _asyncWorker.RunWorkerCompleted -= AsyncWorker_RunWorkerCompleted;
             _asyncWorker.Dispose();
-            lock (DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex)
+            lock (Sync.ScanAndConnectFinishMutex)
             {
-                Monitor.Pulse(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex);
+                Monitor.Pulse(Sync.ScanAndConnectFinishMutex);
             }
         }
 
@@ -1513,7 +1512,7 @@ namespace DeviceUpdater.Controller
         /// connected.
         /// </summary>
         private void Device_BootloaderUpdateFinished(object sender,
-                                                                                       DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                                       UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1533,7 +1532,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_BootloaderUpdateProgressChanged(object sender,
-                                                                                              DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+                                                                                              UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1552,7 +1551,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_ConfigUpdateFinished(object sender,
-                                                                          DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                          UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1572,7 +1571,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_ConfigUpdateProgressChanged(object sender,
-                                                                                     DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+                                                                                     UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1591,7 +1590,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_FirmwareUpdateFinished(object sender,
-                                                                            DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                            UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1611,7 +1610,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_FirmwareUpdateProgressChanged(object sender,
-                                                                                       DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+                                                                                       UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1630,7 +1629,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_LicenseSetFinished(object sender,
-                                                                        DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                        UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1648,7 +1647,7 @@ namespace DeviceUpdater.Controller
             }
         }
 
-        private void Device_LicenseSetProgressChanged(object sender, DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+        private void Device_LicenseSetProgressChanged(object sender, UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1667,7 +1666,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_RfidConfigUpdateFinished(object sender,
-                                                                              DeviceUpdater.Model.Device.UpdateFinishedEventArgs e)
+                                                                              UpdateFinishedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1686,7 +1685,7 @@ namespace DeviceUpdater.Controller
         }
 
         private void Device_RfidConfigUpdateProgressChanged(object sender,
-                                                                                         DeviceUpdater.Model.Device.UpdateProgressChangedEventArgs e)
+                                                                                         UpdateProgressChangedEventArgs e)
         {
             if (_log.IsDebugEnabled)
             {
@@ -1726,12 +1725,12 @@ namespace DeviceUpdater.Controller
                                      + "\\DeviceUpdater\\DUP";
             try
             {
-                if (File.Exists((dupFileExpand))) // Check if DUP file exists
+                if (File.Exists(dupFileExpand)) // Check if DUP file exists
                 {
                     ZipFile dupZipfile = new ZipFile(dupFileExpand);
                     _log.Debug("Extracting " + dupFileExpand + " to " + dupExtractPath);
-                    string upPackagInfoXml = "";
-                    string upPackageMetaXml = "";
+                    string packageInfoFileName = "";
+                    string defaultsConfigFileName = "";
                     foreach (ZipEntry zipEntry in dupZipfile.Entries)
                     {
                         // Every entry name is checked here before anything is deleted or
@@ -1764,13 +1763,13 @@ namespace DeviceUpdater.Controller
                         // open the extraction folder itself.
                         if (zipEntry.FileName.EndsWith("UpdatePackageInfo.txt"))
                         {
-                            upPackagInfoXml = zipEntry.FileName;
+                            packageInfoFileName = zipEntry.FileName;
                         }
                         else
                         {
                             if (zipEntry.FileName.EndsWith("defaults_config.xml"))
                             {
-                                upPackageMetaXml = zipEntry.FileName;
+                                defaultsConfigFileName = zipEntry.FileName;
                             }
                         }
                     }
@@ -1780,11 +1779,11 @@ namespace DeviceUpdater.Controller
                     dupZipfile.ExtractAll(dupExtractPath + "\\");
                     dupZipfile.Dispose();
                     StreamReader sr = new StreamReader(dupExtractPath
-                                                       + "\\" + upPackagInfoXml);
-                    _log.Info("Loading file: " + dupExtractPath + "\\" + upPackageMetaXml);
+                                                       + "\\" + packageInfoFileName);
+                    _log.Info("Loading file: " + dupExtractPath + "\\" + defaultsConfigFileName);
                     _deviceUpdatePackageHandler
                          = new DeviceUpdatePackageHandler(
-                              new FileInfo(dupExtractPath + "\\" + upPackageMetaXml));
+                              new FileInfo(dupExtractPath + "\\" + defaultsConfigFileName));
                     ExecutionMode = _deviceUpdatePackageHandler.ExecMode;
                     _deviceUpdatePackageHandler.CreateUpdateLogFile("DUP_"
                                                                     + DateTime.Now.ToString(
@@ -1827,9 +1826,9 @@ namespace DeviceUpdater.Controller
                         // The per-run state must be reset before the timer starts. The
                         // excluded-types list is what lets DupConnect move on to the next attached
                         // reader after one has finished.
-                        _currentDupDeviceType = DeviceUpdater.Model.Device.CalrefenDeviceTypes.Unknown;
+                        _currentDupDeviceType = CalrefenDeviceTypes.Unknown;
                         _processedDupDeviceTypes
-                             = new List<DeviceUpdater.Model.Device.CalrefenDeviceTypes>();
+                             = new List<CalrefenDeviceTypes>();
                         DeviceUpdatePackageHandlingProgress = true;
                         AsyncDupHandlingErrorMessage = "";
                         MainForm.SetStatusInfo("Processing device update package...");
@@ -1904,11 +1903,11 @@ namespace DeviceUpdater.Controller
             // AsyncWorker_RunWorkerCompleted can only take the lock and pulse once this thread is
             // waiting, so the completion signal cannot be missed. If no pulse comes within 40 s,
             // the wait times out and the Device check below decides the outcome.
-            lock (DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex)
+            lock (Sync.ScanAndConnectFinishMutex)
             {
                 timeout = 40000;
                 ScanAndConnect(_processedDupDeviceTypes.ToArray());
-                Monitor.Wait(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex, timeout);
+                Monitor.Wait(Sync.ScanAndConnectFinishMutex, timeout);
             }
             if (Device != null && Device.Connected)
             {
@@ -1974,7 +1973,7 @@ namespace DeviceUpdater.Controller
                     _log.Error("Update Timeout Expired (" + timeout + "ms)");
                     _dupHandlingErrorMessage = "Update timeout expired";
                     _dupHandlingErrorTitle = "Device udpate failed";
-                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                     break;
                 }
@@ -2002,7 +2001,7 @@ namespace DeviceUpdater.Controller
             DeviceUpdatePackageHandlingProgress = false;
             _log.Error("DeviceUpdaterPackageHandlingError: " + _dupHandlingErrorMessage);
             _deviceUpdatePackageHandler.AddUpdateLogLine("Error: " + _dupHandlingErrorMessage);
-            GuiMessage(_dupHandlingErrorMessage, _dupHandlingErrorTitle, System.Windows.Forms.MessageBoxButtons.OK, _dupHandlingErrorIcon);
+            GuiMessage(_dupHandlingErrorMessage, _dupHandlingErrorTitle, MessageBoxButtons.OK, _dupHandlingErrorIcon);
             // The device is disconnected but not disposed, so Device still refers to it
             // afterwards.
             if (Device != null && Device.Connected)
@@ -2015,14 +2014,14 @@ namespace DeviceUpdater.Controller
             }
             _deviceUpdatePackageHandler.AddUpdateLogLine(
              "Force SwipeReader devices to relapse to VCOM mode");
-            ForceSwipeReaderDevicesReplapseToVComMode();
+            ForceSwipeReaderDevicesRelapseToVComMode();
             if (_deviceUpdatePackageHandler.ExecMode != ExecModes.Silent
                 && _deviceUpdatePackageHandler.ExecMode != ExecModes.Unattended)
             {
                 if (UpdatePackageFinished != null)
                 {
                     UpdatePackageFinished(this,
-                                          new DeviceUpdater.Model.Device.UpdateFinishedEventArgs(false,
+                                          new UpdateFinishedEventArgs(false,
                                                                                                  _dupHandlingErrorTitle));
                 }
                 _deviceUpdatePackageHandler.FinalizeUpdateLogFile();
@@ -2064,14 +2063,14 @@ namespace DeviceUpdater.Controller
             }
             _deviceUpdatePackageHandler.AddUpdateLogLine(
              "Force SwipeReader devices to relapse to VCOM mode");
-            ForceSwipeReaderDevicesReplapseToVComMode();
+            ForceSwipeReaderDevicesRelapseToVComMode();
             if (_deviceUpdatePackageHandler.ExecMode != ExecModes.Silent
                 && _deviceUpdatePackageHandler.ExecMode != ExecModes.Unattended)
             {
                 if (UpdatePackageFinished != null)
                 {
                     UpdatePackageFinished(this,
-                                          new DeviceUpdater.Model.Device.UpdateFinishedEventArgs(true));
+                                          new UpdateFinishedEventArgs(true));
                 }
                 _deviceUpdatePackageHandler.FinalizeUpdateLogFile();
             }
@@ -2084,7 +2083,7 @@ namespace DeviceUpdater.Controller
             // In Normal mode this message comes after UpdatePackageFinished has been raised.
             // GuiMessage shows nothing in the other modes.
             GuiMessage("Device update package execution finished!",
-            "Device update package execution", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+            "Device update package execution", MessageBoxButtons.OK, MessageBoxIcon.Information);
             // The flag is cleared last, after the blocking message box has closed. The timer was
             // stopped at the start of this tick, so it will not restart.
             DeviceUpdatePackageHandlingProgress = false;
@@ -2117,11 +2116,11 @@ namespace DeviceUpdater.Controller
             {
                 // The same lock-then-wait pattern as in DupConnect, so the completion pulse from
                 // the worker is not lost.
-                lock (DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex)
+                lock (Sync.ScanAndConnectFinishMutex)
                 {
                     timeout = 60000;
                     ScanAndConnect(_currentDupDeviceType);
-                    Monitor.Wait(DeviceUpdater.Utils.Sync.ScanAndConnectFinishMutex, timeout);
+                    Monitor.Wait(Sync.ScanAndConnectFinishMutex, timeout);
                     if (Device != null && Device.Connected)
                     {
                         _log.Debug("Reconnect successful after " + i + " trys");
@@ -2266,7 +2265,7 @@ namespace DeviceUpdater.Controller
                                         _dupExitCode = DupReturnCodes.DUP_ERROR_FIRMWARE;
                                         _dupHandlingErrorMessage = "Firmware update failed";
                                         _dupHandlingErrorTitle = "Device udpate failed";
-                                        _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                        _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                     }
                                 }
@@ -2305,7 +2304,7 @@ namespace DeviceUpdater.Controller
                                     _dupExitCode = DupReturnCodes.DUP_ERROR_CONFIG;
                                     _dupHandlingErrorMessage = "Config update failed";
                                     _dupHandlingErrorTitle = "Device udpate failed";
-                                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 }
                                 break;
@@ -2338,7 +2337,7 @@ namespace DeviceUpdater.Controller
                                     _dupExitCode = DupReturnCodes.DUP_ERROR_DISPLAY_FONT;
                                     _dupHandlingErrorMessage = "Seting display font failed";
                                     _dupHandlingErrorTitle = "Device udpate failed";
-                                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 }
                                 break;
@@ -2372,7 +2371,7 @@ namespace DeviceUpdater.Controller
                                     _dupExitCode = DupReturnCodes.DUP_ERROR_DISPLAY_IMAGE;
                                     _dupHandlingErrorMessage = "Seting display image failed";
                                     _dupHandlingErrorTitle = "Device udpate failed";
-                                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 }
                                 break;
@@ -2400,7 +2399,7 @@ namespace DeviceUpdater.Controller
                                         _dupExitCode = DupReturnCodes.DUP_ERROR_RFID_CONFIG;
                                         _dupHandlingErrorMessage = "RFID config update failed";
                                         _dupHandlingErrorTitle = "Device udpate failed";
-                                        _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                        _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                     }
                                 }
@@ -2411,7 +2410,7 @@ namespace DeviceUpdater.Controller
                                         _dupExitCode = DupReturnCodes.DUP_ERROR_NO_RFID;
                                         _dupHandlingErrorMessage = "No RFID reader found";
                                         _dupHandlingErrorTitle = "RFID reader required";
-                                        _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                        _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                     }
                                     else
@@ -2480,7 +2479,7 @@ namespace DeviceUpdater.Controller
                                         _dupExitCode = DupReturnCodes.DUP_ERROR_LICENSE;
                                         _dupHandlingErrorMessage = "Seting license failed";
                                         _dupHandlingErrorTitle = "Device udpate failed";
-                                        _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                        _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                         _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                     }
                                 }
@@ -2504,7 +2503,7 @@ namespace DeviceUpdater.Controller
                                  "Update element could not be determined! Error in .dup file");
                                 _dupHandlingErrorMessage = "Update element could not be determined (ElementNumber = " + _dupUpdateIndex + ")";
                                 _dupHandlingErrorTitle = "Device udpate failed";
-                                _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                                _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                                 _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                                 break;
                         } // Switch (nextStep)
@@ -2554,7 +2553,7 @@ namespace DeviceUpdater.Controller
                 {
                     _dupHandlingErrorMessage = AsyncDupHandlingErrorMessage;
                     _dupHandlingErrorTitle = "Device update failed";
-                    _dupHandlingErrorIcon = System.Windows.Forms.MessageBoxIcon.Hand;
+                    _dupHandlingErrorIcon = MessageBoxIcon.Hand;
                     _nextDupHandlingStep = DeviceUpdatePackageHandlingSteps.Error;
                 }
                 switch (_nextDupHandlingStep)
@@ -2588,7 +2587,7 @@ namespace DeviceUpdater.Controller
                 if (UpdatePackageFinished != null)
                 {
                     UpdatePackageFinished(this,
-                                          new DeviceUpdater.Model.Device.UpdateFinishedEventArgs(false));
+                                          new UpdateFinishedEventArgs(false));
                 }
             }
             // The timer restarts only while handling is in progress. DupError and DupFinish clear
