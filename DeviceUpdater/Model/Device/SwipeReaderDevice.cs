@@ -94,17 +94,17 @@ namespace DeviceUpdater.Model.Device
 			}
 			try
 			{
-				byte[] argument = (byte[])e.Argument;
+				byte[] bootloaderData = (byte[])e.Argument;
 				if (this.BootloaderUpdateProgressChanged != null)
 				{
 					this.BootloaderUpdateProgressChanged(this, new UpdateProgressChangedEventArgs(0));
 				}
 				// Passing true selects the bootloader update. It uses the same handler, so its
 				// progress is raised as firmware progress.
-				bool flag = ApiIntf.UpdateFirmwareExDotNet(argument, argument.Length, true, this._updateInfoHandler, new OptionalData());
-				if (!flag && this.BootloaderUpdateFinished != null)
+				bool result = ApiIntf.UpdateFirmwareExDotNet(bootloaderData, bootloaderData.Length, true, this._updateInfoHandler, new OptionalData());
+				if (!result && this.BootloaderUpdateFinished != null)
 				{
-					this.BootloaderUpdateFinished(this, new UpdateFinishedEventArgs(flag));
+					this.BootloaderUpdateFinished(this, new UpdateFinishedEventArgs(result));
 				}
 			}
 			catch (Exception exception)
@@ -127,7 +127,7 @@ namespace DeviceUpdater.Model.Device
 			}
 			try
 			{
-				byte[] argument = (byte[])e.Argument;
+				byte[] configData = (byte[])e.Argument;
 				if (this.ConfigUpdateProgressChanged != null)
 				{
 					// Progress of -1 is sent because UpdateConfiguration gives no intermediate
@@ -135,10 +135,10 @@ namespace DeviceUpdater.Model.Device
 					// exception is thrown.
 					this.ConfigUpdateProgressChanged(this, new UpdateProgressChangedEventArgs(-1));
 				}
-				bool flag = ApiIntf.UpdateConfiguration(argument, argument.Length);
+				bool result = ApiIntf.UpdateConfiguration(configData, configData.Length);
 				if (this.ConfigUpdateFinished != null)
 				{
-					this.ConfigUpdateFinished(this, new UpdateFinishedEventArgs(flag));
+					this.ConfigUpdateFinished(this, new UpdateFinishedEventArgs(result));
 				}
 			}
 			catch (Exception exception)
@@ -161,7 +161,7 @@ namespace DeviceUpdater.Model.Device
 			}
 			try
 			{
-				byte[] argument = (byte[])e.Argument;
+				byte[] firmwareData = (byte[])e.Argument;
 				if (this.FirmwareUpdateProgressChanged != null)
 				{
 					// Progress of -1 is sent before the transfer, and the real progress then comes
@@ -174,10 +174,10 @@ namespace DeviceUpdater.Model.Device
 				// Progress and a successful finish come through _updateInfoHandler, which forwards
 				// them as FirmwareUpdateProgressChanged and FirmwareUpdateFinished. A finish is
 				// raised here only when the call returns false.
-				bool flag = ApiIntf.UpdateFirmwareExDotNet(argument, argument.Length, false, this._updateInfoHandler, new OptionalData());
-				if (!flag && this.FirmwareUpdateFinished != null)
+				bool result = ApiIntf.UpdateFirmwareExDotNet(firmwareData, firmwareData.Length, false, this._updateInfoHandler, new OptionalData());
+				if (!result && this.FirmwareUpdateFinished != null)
 				{
-					this.FirmwareUpdateFinished(this, new UpdateFinishedEventArgs(flag));
+					this.FirmwareUpdateFinished(this, new UpdateFinishedEventArgs(result));
 				}
 			}
 			catch (Exception exception)
@@ -232,8 +232,7 @@ namespace DeviceUpdater.Model.Device
 				// vendor and product id.
 				if (!this.TryVcom || !Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComOpen(this._vCom_VID, this._vCom_PID))
 				{
-					bool flag = ApiIntf.OpenDevice(this._vid, this._pid);
-					if (flag)
+					if (ApiIntf.OpenDevice(this._vid, this._pid))
 					{
 						// The confirmation prompt appears only in GUI mode and only while no
 						// update package is being handled. Otherwise the connection goes ahead
@@ -268,20 +267,20 @@ namespace DeviceUpdater.Model.Device
 						Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComGotoVendorMode();
 						SwipeReaderDevice._log.Debug("Closing VCOM port");
 						Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComClose();
-						int num = 1000;
-						int num1 = 90000;
-						int num2 = 0;
+						int pollInterval = 1000;
+						int timeout = 90000;
+						int waited = 0;
 						this._connected = false;
-						SwipeReaderDevice._log.Debug(string.Concat(new string[] { "Try ", (num1 / 1000).ToString(), " seconds to connect to ", this._deviceType.ToString(), " device in vendor mode" }));
-						// Polls once per second (num) for up to 90 seconds (num1), because the
+						SwipeReaderDevice._log.Debug("Try " + (timeout / 1000) + " seconds to connect to " + this._deviceType + " device in vendor mode");
+						// Polls once per second (pollInterval) for up to 90 seconds (timeout), because the
 						// device re-enumerates after leaving VCOM mode and cannot be opened at
 						// once. The sleep comes before each attempt, so the first open is tried
 						// after 1 second and the last after 90, giving at most 90 attempts. If
 						// none succeeds, _connected stays false.
-						while (num2 < num1)
+						while (waited < timeout)
 						{
-							Thread.Sleep(num);
-							num2 = num2 + num;
+							Thread.Sleep(pollInterval);
+							waited += pollInterval;
 							if (ApiIntf.OpenDevice(this._vid, this._pid))
 							{
 								SwipeReaderDevice._log.Debug(string.Concat(this._deviceType.ToString(), " device connected. Receiving device information..."));
@@ -299,9 +298,8 @@ namespace DeviceUpdater.Model.Device
 					}
 				}
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				Exception exception = exception1;
 				SwipeReaderDevice._log.Error(exception);
 				this._connected = false;
 			}
@@ -318,7 +316,7 @@ namespace DeviceUpdater.Model.Device
 			{
 				SwipeReaderDevice._log.Debug(LogUtils.GetEnterLog(MethodInfo.GetCurrentMethod()));
 			}
-			bool flag = false;
+			bool result = false;
 			try
 			{
 				// An open VCOM port takes precedence. The vendor device is reset and closed only
@@ -337,18 +335,18 @@ namespace DeviceUpdater.Model.Device
 				{
 					this._connected = !Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComClose();
 				}
-				flag = !this._connected;
+				result = !this._connected;
 			}
 			catch (Exception exception)
 			{
 				SwipeReaderDevice._log.Error(exception);
-				flag = false;
+				result = false;
 			}
 			if (SwipeReaderDevice._log.IsDebugEnabled)
 			{
-				SwipeReaderDevice._log.Debug(LogUtils.GetLeaveLog(MethodInfo.GetCurrentMethod(), flag));
+				SwipeReaderDevice._log.Debug(LogUtils.GetLeaveLog(MethodInfo.GetCurrentMethod(), result));
 			}
-			return flag;
+			return result;
 		}
 
 		protected override void DisposeDevice()
@@ -374,27 +372,26 @@ namespace DeviceUpdater.Model.Device
 			{
 				SwipeReaderDevice._log.Debug(LogUtils.GetEnterLog(MethodInfo.GetCurrentMethod()));
 			}
-			byte[] numArray1 = null;
+			byte[] configData = null;
 			try
 			{
-				int num = 0;
+				int size = 0;
 				// The size is requested first so the buffer matches the configuration exactly. Any
 				// exception makes the method return null instead of a partial buffer.
-				ApiIntf.RequestConfiguration(out num);
-				byte[] numArray2 = new byte[num];
-				ApiIntf.TransmitConfiguration(numArray2);
-				numArray1 = numArray2;
+				ApiIntf.RequestConfiguration(out size);
+				configData = new byte[size];
+				ApiIntf.TransmitConfiguration(configData);
 			}
 			catch (Exception exception)
 			{
 				SwipeReaderDevice._log.Error(exception);
-				numArray1 = null;
+				configData = null;
 			}
 			if (SwipeReaderDevice._log.IsDebugEnabled)
 			{
-				SwipeReaderDevice._log.Debug(LogUtils.GetLeaveLog(MethodInfo.GetCurrentMethod(), numArray1));
+				SwipeReaderDevice._log.Debug(LogUtils.GetLeaveLog(MethodInfo.GetCurrentMethod(), configData));
 			}
-			return numArray1;
+			return configData;
 		}
 
 		public override DateTime GetDeviceClock()
@@ -410,42 +407,42 @@ namespace DeviceUpdater.Model.Device
 			}
 			try
 			{
-				bool firmwareVersion = false;
-				int num = 0;
-				TAPIInfo tAPIInfo = new TAPIInfo();
-				TFwInfo tFwInfo = new TFwInfo();
-				ApiIntf.GetAPIVersion(tAPIInfo);
-				firmwareVersion = ApiIntf.GetFirmwareVersion(tFwInfo);
+				bool firmwareRead = false;
+				int retries = 0;
+				TAPIInfo apiInfo = new TAPIInfo();
+				TFwInfo fwInfo = new TFwInfo();
+				ApiIntf.GetAPIVersion(apiInfo);
+				firmwareRead = ApiIntf.GetFirmwareVersion(fwInfo);
 				// Retries up to 10 more times at 100 ms intervals, so 11 calls over about one
 				// second. When every call fails, the version fields below are still filled from
-				// the unfilled tFwInfo.
-				while (!firmwareVersion && num < 10)
+				// the unfilled fwInfo.
+				while (!firmwareRead && retries < 10)
 				{
 					SwipeReaderDevice._log.Error("ApiIntf.GetFirmwareVersion() failed");
 					Thread.Sleep(100);
-					firmwareVersion = ApiIntf.GetFirmwareVersion(tFwInfo);
-					num++;
+					firmwareRead = ApiIntf.GetFirmwareVersion(fwInfo);
+					retries++;
 				}
-				this._firmwareMajorHex = string.Format("{0:X}", tFwInfo.FirmwareVersion).PadLeft(8, '0');
-				this._firmwareMinorHex = string.Format("{0:X}", tFwInfo.FirmwareNumber).PadLeft(8, '0');
+				this._firmwareMajorHex = string.Format("{0:X}", fwInfo.FirmwareVersion).PadLeft(8, '0');
+				this._firmwareMinorHex = string.Format("{0:X}", fwInfo.FirmwareNumber).PadLeft(8, '0');
 				// A version whose 8-digit hex form begins with "00" is shown in decimal, otherwise
 				// in hex. For example, 0x12 pads to "00000012" and is shown as "18", while
 				// 0x1A000000 is shown as "1A000000".
-				if (!string.Format("{0:X}", tFwInfo.FirmwareVersion).PadLeft(8, '0').StartsWith("00"))
+				if (!string.Format("{0:X}", fwInfo.FirmwareVersion).PadLeft(8, '0').StartsWith("00"))
 				{
 					this._firmwareMajor = this._firmwareMajorHex;
 					this._firmwareMinor = this._firmwareMinorHex;
 				}
 				else
 				{
-					this._firmwareMajor = tFwInfo.FirmwareVersion.ToString();
-					this._firmwareMinor = tFwInfo.FirmwareNumber.ToString();
+					this._firmwareMajor = fwInfo.FirmwareVersion.ToString();
+					this._firmwareMinor = fwInfo.FirmwareNumber.ToString();
 				}
-				this._firmwareCompileDateTime = string.Concat(tFwInfo.CompileDate, " ", tFwInfo.CompileTime);
+				this._firmwareCompileDateTime = string.Concat(fwInfo.CompileDate, " ", fwInfo.CompileTime);
 				this._api = "MPR8200DevAPI";
-				this._apiMajor = tAPIInfo.APIVersion.ToString();
-				this._apiMinor = tAPIInfo.APINumber.ToString();
-				this._apiCompileDateTime = string.Concat(tAPIInfo.CompileDate, " ", tAPIInfo.CompileTime);
+				this._apiMajor = apiInfo.APIVersion.ToString();
+				this._apiMinor = apiInfo.APINumber.ToString();
+				this._apiCompileDateTime = string.Concat(apiInfo.CompileDate, " ", apiInfo.CompileTime);
 			}
 			catch (Exception exception)
 			{
@@ -473,16 +470,16 @@ namespace DeviceUpdater.Model.Device
 			{
 				SwipeReaderDevice._log.Debug(LogUtils.GetEnterLog(MethodInfo.GetCurrentMethod()));
 			}
-			bool flag = false;
+			bool result = false;
 			try
 			{
 				if (ApiIntf.IsDeviceOpen())
 				{
 					// Reset is tried only while the vendor device is open, and the connection is
 					// dropped only after Reset succeeds.
-					flag = ApiIntf.Reset();
+					result = ApiIntf.Reset();
 				}
-				if (flag)
+				if (result)
 				{
 					this.Disconnect();
 				}
@@ -493,9 +490,9 @@ namespace DeviceUpdater.Model.Device
 			}
 			if (SwipeReaderDevice._log.IsDebugEnabled)
 			{
-				SwipeReaderDevice._log.Debug(LogUtils.GetLeaveLog(MethodInfo.GetCurrentMethod(), flag));
+				SwipeReaderDevice._log.Debug(LogUtils.GetLeaveLog(MethodInfo.GetCurrentMethod(), result));
 			}
-			return flag;
+			return result;
 		}
 
 		public override void SetBootloader(byte[] bootloaderData)
