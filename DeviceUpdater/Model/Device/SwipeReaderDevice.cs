@@ -43,7 +43,7 @@ namespace DeviceUpdater.Model.Device
 
 		public override event EventHandler<UpdateProgressChangedEventArgs> LicenseSetProgressChanged;
 
-		public int PCOM_VID => this._vCom_PID;
+		public int VCOM_PID => this._vCom_PID;
 
 		public bool TryVcom
 		{
