@@ -230,14 +230,14 @@ namespace DeviceUpdater.Model.Device
 				// VComOpen is tried only when TryVcom is set. If VCOM is off or cannot be opened,
 				// the device is taken to be in vendor mode already and is opened directly by
 				// vendor and product id.
-				if (!this.TryVcom || !Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComOpen(this._vCom_VID, this._vCom_PID))
+				if (!this.TryVcom || !MPR8200Vcom_ApiIntf.VComOpen(this._vCom_VID, this._vCom_PID))
 				{
 					if (ApiIntf.OpenDevice(this._vid, this._pid))
 					{
 						// The confirmation prompt appears only in GUI mode and only while no
 						// update package is being handled. Otherwise the connection goes ahead
 						// without asking.
-						if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != DeviceUpdater.Controller.ExecModes.Normal || MainController.Instance.GuiMessage("CALREFEN SwipeReader device detected.\r\n\r\nSwipeReader device type represents following CALREFEN devices:\r\n\r\n-MPR\r\n-mini MPR\r\n-IDenty chrom\r\n-NEPTUN chrom\r\n-Keyboard\r\n-TabletKiosk\r\n-BGR04 GRSK/BPV/SBG\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SwipeReader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+						if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != ExecModes.Normal || MainController.Instance.GuiMessage("CALREFEN SwipeReader device detected.\r\n\r\nSwipeReader device type represents following CALREFEN devices:\r\n\r\n-MPR\r\n-mini MPR\r\n-IDenty chrom\r\n-NEPTUN chrom\r\n-Keyboard\r\n-TabletKiosk\r\n-BGR04 GRSK/BPV/SBG\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SwipeReader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 						{
 							SwipeReaderDevice._log.Debug(string.Concat(this._deviceType.ToString(), " device connected. Receiving device information..."));
 							this.GetDeviceInfo();
@@ -259,14 +259,14 @@ namespace DeviceUpdater.Model.Device
 				else
 				{
 					SwipeReaderDevice._log.Debug(string.Concat(this._deviceType.ToString(), " device detected in VCOM mode. Switching to vendor mode..."));
-					if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != DeviceUpdater.Controller.ExecModes.Normal || MainController.Instance.GuiMessage("CALREFEN SwipeReader device detected.\r\n\r\nSwipeReader device type represents following CALREFEN devices:\r\n\r\n-MPR\r\n-mini MPR\r\n-IDenty chrom\r\n-NEPTUN chrom\r\n-Keyboard\r\n-TabletKiosk\r\n-BGR04 GRSK/BPV/SBG\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SwipeReader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+					if (MainController.Instance.DeviceUpdatePackageHandlingProgress || MainController.Instance.ExecutionMode != ExecModes.Normal || MainController.Instance.GuiMessage("CALREFEN SwipeReader device detected.\r\n\r\nSwipeReader device type represents following CALREFEN devices:\r\n\r\n-MPR\r\n-mini MPR\r\n-IDenty chrom\r\n-NEPTUN chrom\r\n-Keyboard\r\n-TabletKiosk\r\n-BGR04 GRSK/BPV/SBG\r\n\r\nConnect to device? \r\n\r\nYes = connect to device\r\nNo = continue searching devices", "SwipeReader device detected", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 					{
 						// The VCOM port is closed only after the vendor-mode command is sent, and
 						// the device is reopened through the vendor API afterwards. The command
 						// needs the open VCOM handle.
-						Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComGotoVendorMode();
+						MPR8200Vcom_ApiIntf.VComGotoVendorMode();
 						SwipeReaderDevice._log.Debug("Closing VCOM port");
-						Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComClose();
+						MPR8200Vcom_ApiIntf.VComClose();
 						int pollInterval = 1000;
 						int timeout = 90000;
 						int waited = 0;
@@ -293,7 +293,7 @@ namespace DeviceUpdater.Model.Device
 					else
 					{
 						SwipeReaderDevice._log.Debug("Closing VCOM port");
-						Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComClose();
+						MPR8200Vcom_ApiIntf.VComClose();
 						this._connected = false;
 					}
 				}
@@ -321,7 +321,7 @@ namespace DeviceUpdater.Model.Device
 			{
 				// An open VCOM port takes precedence. The vendor device is reset and closed only
 				// when no VCOM port is open.
-				if (!Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComIsOpen())
+				if (!MPR8200Vcom_ApiIntf.VComIsOpen())
 				{
 					if (ApiIntf.IsDeviceOpen())
 					{
@@ -333,7 +333,7 @@ namespace DeviceUpdater.Model.Device
 				}
 				else
 				{
-					this._connected = !Calrefen.SwipeReaderVcomAPI.MPR8200Vcom_ApiIntf.VComClose();
+					this._connected = !MPR8200Vcom_ApiIntf.VComClose();
 				}
 				result = !this._connected;
 			}
