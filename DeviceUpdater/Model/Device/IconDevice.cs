@@ -73,8 +73,8 @@ namespace DeviceUpdater.Model.Device
                 Runtime.Properties.SetValue("Module.VendorKey", "00000000-0000-0000-0000-000000000000");
 
                 _deviceType = CalrefenDeviceTypes.IconDevice;
-                _vid = 6850;
-                _pid = 512;
+                _vid = 0x1AC2;
+                _pid = 0x0200;
 
                 // init device with DeviceUpdater settings 
                 _supportsConfigGet = false;

@@ -60,12 +60,12 @@ namespace DeviceUpdater.Model.Device
 
 		public SwipeReaderDevice()
 		{
-			this._vCom_PID = 29;
-			this._vCom_VID = 1860;
+			this._vCom_PID = 0x001D;
+			this._vCom_VID = 0x0744;
 			this._updateInfoHandler = new SwipeReaderUpdateInfoHandler();
 			this._deviceType = CalrefenDeviceTypes.SwipeReaderDevice;
-			this._vid = 6850;
-			this._pid = 48;
+			this._vid = 0x1AC2;
+			this._pid = 0x0030;
 			this._supportsConfigGet = true;
 			this._supportsConfigSet = true;
 			this._supportsFirmware = true;
