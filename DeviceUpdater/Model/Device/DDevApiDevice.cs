@@ -215,7 +215,7 @@ namespace DeviceUpdater.Model.Device
                     {
                         if (_bcr != null)
                         {
-                            (_bcr as IDisposable).Dispose();
+                            _bcr.Dispose();
                             _bcr = null;
                         }
 
@@ -809,13 +809,13 @@ namespace DeviceUpdater.Model.Device
             // The barcode reader is created from _device, so it is disposed first.
             if (_bcr != null)
             {
-                (_bcr as IDisposable).Dispose();
+                _bcr.Dispose();
                 _bcr = null;
             }
 
             if (_device != null)
             {
-                (_device as IDisposable).Dispose();
+                _device.Dispose();
                 _device = null;
             }
 
@@ -843,7 +843,7 @@ namespace DeviceUpdater.Model.Device
 
             // Inform about status
             if (BootloaderUpdateProgressChanged != null && numSteps > 0)
-                BootloaderUpdateProgressChanged(this, new UpdateProgressChangedEventArgs((int)((float)currentStep / (float)numSteps * 100.0f)));
+                BootloaderUpdateProgressChanged(this, new UpdateProgressChangedEventArgs((int)((float)currentStep / numSteps * 100.0f)));
 
             if (_log.IsDebugEnabled)
                 _log.Debug(LogUtils.GetLeaveLog(MethodBase.GetCurrentMethod()));
@@ -867,7 +867,7 @@ namespace DeviceUpdater.Model.Device
 
             // Inform about status
             if (ConfigUpdateProgressChanged != null && numSteps > 0)
-                ConfigUpdateProgressChanged(this, new UpdateProgressChangedEventArgs((int)((float)currentStep / (float)numSteps * 100.0f)));
+                ConfigUpdateProgressChanged(this, new UpdateProgressChangedEventArgs((int)((float)currentStep / numSteps * 100.0f)));
 
             if (_log.IsDebugEnabled)
                 _log.Debug(LogUtils.GetLeaveLog(MethodBase.GetCurrentMethod()));
@@ -891,7 +891,7 @@ namespace DeviceUpdater.Model.Device
 
             // Inform about status
             if (FirmwareUpdateProgressChanged != null && numSteps > 0)
-                FirmwareUpdateProgressChanged(this, new UpdateProgressChangedEventArgs((int)((float)currentStep / (float)numSteps * 100.0f)));
+                FirmwareUpdateProgressChanged(this, new UpdateProgressChangedEventArgs((int)((float)currentStep / numSteps * 100.0f)));
 
             if (_log.IsDebugEnabled)
                 _log.Debug(LogUtils.GetLeaveLog(MethodBase.GetCurrentMethod()));

@@ -688,7 +688,7 @@ namespace DeviceUpdater.Model.Device
                 // Float division gives a percentage from 0 to 100, for example step 3 of 12 gives
                 // 25. If MaximumStep is 0, the float result is NaN or infinity, and the int cast
                 // gives an unspecified value rather than throwing.
-                ProgressPercentage = (int)((float)CurrentStep / (float)MaximumStep * 100);
+                ProgressPercentage = (int)((float)CurrentStep / MaximumStep * 100);
 
                 //trigger progress on attached operation
                 switch (_deviceProgressType)
