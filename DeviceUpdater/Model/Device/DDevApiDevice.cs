@@ -91,12 +91,12 @@ namespace DeviceUpdater.Model.Device
                 // Page goes in the high byte and position in the low byte. For example, page 2 and
                 // pos 5 give (2 << 8) + 5 = 517 (0x0205). A pos outside 0..255 spills into a
                 // neighbouring page's address, so callers must keep pos within one byte.
-                int niAddress = (page << 8) + pos;
+                int address = (page << 8) + pos;
 
                 try
                 {
-                    display.ImageAddress = niAddress;
-                    display.ClearDisplayImage(new TORMEREXDisplayImage(niAddress));
+                    display.ImageAddress = address;
+                    display.ClearDisplayImage(new TORMEREXDisplayImage(address));
                 }
                 catch (Exception ex)
                 {
@@ -512,7 +512,7 @@ namespace DeviceUpdater.Model.Device
                 {
                     // Same address packing as the other display methods, so an image stored here
                     // can later be shown or cleared with the same page and pos.
-                    int niAddress = (page << 8) + pos;
+                    int address = (page << 8) + pos;
                     // Three bytes per pixel, with rows laid out top to bottom. For example, a 4x2
                     // image needs 4 * 2 * 3 = 24 bytes.
                     Byte[] rgbData = new Byte[displayImage.Height * displayImage.Width * 3];
@@ -533,7 +533,7 @@ namespace DeviceUpdater.Model.Device
 
                     try
                     {
-                        display.StoreDisplayImage(new TORMEREXDisplayImage(niAddress, rgbData));
+                        display.StoreDisplayImage(new TORMEREXDisplayImage(address, rgbData));
                         returnValue = true;
                     }
                     catch (Exception ex)
@@ -570,10 +570,10 @@ namespace DeviceUpdater.Model.Device
                 // Same page/position packing as in ClearDisplayImage and StoreDisplayImage. For
                 // example, page 1 and pos 0 give 256. The image must have been stored under this
                 // exact address to be shown.
-                int niAddress = (page << 8) + pos;
+                int address = (page << 8) + pos;
                 try
                 {
-                    display.ImageAddress = niAddress;
+                    display.ImageAddress = address;
                     display.ShowFlags = TORMEREXDisplayShowFlag.Image;
                     display.UseDisplay();
                 }
