@@ -177,7 +177,7 @@ namespace DeviceUpdater.Model.Device {
             }
 
             //Set the barcode-firmware asynchronously.
-            Thread threadSetMSRFirmware = new Thread(delegate () {
+            Thread barcodeFirmwareUpdateThread = new Thread(delegate () {
                 try {
                     NotifyFirmwareUpdateProgressChanged(new UpdateProgressChangedEventArgs(0));
                     TORMEREXDevice.ProgressHandler callback = OnFirmwareProgress;
@@ -195,8 +195,8 @@ namespace DeviceUpdater.Model.Device {
                     NotifyFirmwareUpdateFinished(new UpdateFinishedEventArgs(false));
                 }
             });
-            threadSetMSRFirmware.Name = "FirmwareUpdateThread";
-            threadSetMSRFirmware.Start();
+            barcodeFirmwareUpdateThread.Name = "FirmwareUpdateThread";
+            barcodeFirmwareUpdateThread.Start();
 
             if(_log.IsDebugEnabled) {
                 _log.Debug(LogUtils.GetLeaveLog(MethodInfo.GetCurrentMethod()));
