@@ -111,11 +111,11 @@ namespace DeviceUpdater.Model.Device
                     string fwCompileTime = "";
                     string fwVersion = "";
 
-                    SendAndReceive(CalrefenApdu.GetFirmwareVersion(), out byte[] dataRaw);
-                    fwVersion = new ASCIIEncoding().GetString(dataRaw).Replace("\0", "");
+                    SendAndReceive(CalrefenApdu.GetFirmwareVersion(), out byte[] versionRaw);
+                    fwVersion = new ASCIIEncoding().GetString(versionRaw).Replace("\0", "");
                     
-                    SendAndReceive(CalrefenApdu.GetFirmwareCompileDate(), out byte[] raw);
-                    fwCompileDate = new ASCIIEncoding().GetString(raw).Replace("\0", "");
+                    SendAndReceive(CalrefenApdu.GetFirmwareCompileDate(), out byte[] compileDateRaw);
+                    fwCompileDate = new ASCIIEncoding().GetString(compileDateRaw).Replace("\0", "");
 
                     SendAndReceive(CalrefenApdu.GetFirmwareCompileTime(), out byte[] compileTimeRaw);
                     fwCompileTime = new ASCIIEncoding().GetString(compileTimeRaw).Replace("\0", "");
