@@ -73,8 +73,8 @@ namespace DeviceUpdater.Model.Device
                 Runtime.Properties.SetValue("Module.VendorKey", "00000000-0000-0000-0000-000000000000");
 
                 _deviceType = CalrefenDeviceTypes.IconDevice;
-                _vid = 6850;
-                _pid = 512;
+                _vid = 0x1AC2;
+                _pid = 0x0200;
 
                 // init device with DeviceUpdater settings 
                 _supportsConfigGet = false;
@@ -688,7 +688,7 @@ namespace DeviceUpdater.Model.Device
                 // Float division gives a percentage from 0 to 100, for example step 3 of 12 gives
                 // 25. If MaximumStep is 0, the float result is NaN or infinity, and the int cast
                 // gives an unspecified value rather than throwing.
-                ProgressPercentage = (int)((float)CurrentStep / (float)MaximumStep * 100);
+                ProgressPercentage = (int)((float)CurrentStep / MaximumStep * 100);
 
                 //trigger progress on attached operation
                 switch (_deviceProgressType)
