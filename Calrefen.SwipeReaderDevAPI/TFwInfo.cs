@@ -41,7 +41,7 @@ public class TFwInfo : IDisposable {
     }
   }
 
-  public String CompileTime {
+  public string CompileTime {
     set {
       ApiIntfPINVOKE.TFwInfo_CompileTime_set(swigCPtr, value);
     } 
@@ -51,7 +51,7 @@ public class TFwInfo : IDisposable {
     } 
   }
 
-  public String CompileDate {
+  public string CompileDate {
     set {
       ApiIntfPINVOKE.TFwInfo_CompileDate_set(swigCPtr, value);
     } 
