@@ -14,17 +14,17 @@ namespace Calrefen.TORMEREX
         #region "constants"
 
         // timeout values
-        internal static readonly int TIMEOUT_THREAD_JOIN = 5 * 1000;
         /// <summary>
         /// Milliseconds, so thread joins wait 5000 ms and event waits 100 ms.
         /// </summary>
+        internal static readonly int TIMEOUT_THREAD_JOIN = 5 * 1000;
         internal static readonly int TIMEOUT_WAIT_FOR_EVENT = 100;
 
         // component index values
-        internal static readonly int INDEX_DEFAULT_BARCODE = 0;
         /// <summary>
         /// Index 0 selects the first component of each kind when no index is given.
         /// </summary>
+        internal static readonly int INDEX_DEFAULT_BARCODE = 0;
         internal static readonly int INDEX_DEFAULT_MSR = 0;
         internal static readonly int INDEX_DEFAULT_OCR = 0;
         internal static readonly int INDEX_DEFAULT_IMAGER = 0;

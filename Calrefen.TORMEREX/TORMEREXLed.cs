@@ -5,7 +5,7 @@ namespace Calrefen.TORMEREX
 {
   /// <summary>
   /// Indicator light object.
-  /// May be created by calling <see cref="TORMEREXDevice.CreateLed" /> on a <see cref="TORMEREXDevice" /> object.
+  /// Created with its constructor from a <see cref="TORMEREXDevice" /> object and the led's index.
   /// </summary>
   public class TORMEREXLed : TORMEREXDeviceModule
   {
